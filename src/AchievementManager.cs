@@ -1,6 +1,16 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+public enum AchievementType
+{
+	ScorePoints,
+	PlayWithFriend,
+	ScorePointWithFriend,
+	BounceKillEnemies,
+	ShootTentacles,
+	BestScoreChicken
+}
+
 /// <summary>
 /// Loads achievement progress from PlayerPrefs on Awake. It also collects achievements that became
 /// unlocked since the last save.

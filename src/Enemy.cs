@@ -1,5 +1,22 @@
 using UnityEngine;
 
+public enum EnemyType
+{
+	None,
+	Normal,
+	Lamp,
+	Fan,
+	Gnome
+}
+
+public enum EnemyAction
+{
+	DoNothing,
+	Spawn,
+	Move,
+	Dead
+}
+
 /// <summary>
 /// Base for pooled enemies; the static counters are shared by every kind and are reset in
 /// EnemyManager.reset.

@@ -1,5 +1,11 @@
 using UnityEngine;
 
+public enum InputIndex
+{
+	One,
+	Two
+}
+
 /// <summary>
 /// Reads one player's keys from the selected language's control map. index picks the P01 or P02
 /// bindings.

@@ -4,6 +4,15 @@ using System.Xml.Serialization;
 using UnityEngine;
 using UnityEngine.UI;
 
+public enum LocalizeType
+{
+	Text,
+	Image,
+	ImageIgnoreSize,
+	Audio,
+	ImageTK2D
+}
+
 /// <summary>
 /// This is the core loading class. 
 /// The language file has to be referenced in the selected language property 
@@ -151,6 +160,7 @@ public class Localize : MonoBehaviour {
     }
 
     public static void setLanguage(string language) {
+        Localize.load(string.Empty, language);
     }
 
     /// <summary>

@@ -2,6 +2,17 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
+public enum PlayerType
+{
+	Original,
+	Sitter,
+	Metalhead,
+	Bathing,
+	Drag,
+	ChickenMan,
+	None
+}
+
 [RequireComponent( typeof( InputManager ) )]
 public class Player : MonoBehaviour {
 	public Material[] materials;

@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts as a fresh run of the game: the game's static fields as they were at first
+/// load, a new engine, and PlayerPrefs in a folder of its own.
+/// </summary>
+public abstract class GameTest : IDisposable {
+	static List<KeyValuePair<FieldInfo, object>> statics;
+	protected readonly Host host;
+	protected readonly string folder = Path.Combine(Path.GetTempPath(), "arena-test-" + Guid.NewGuid().ToString("N"));
+
+	protected GameTest() {
+		IEnumerable<FieldInfo> fields = typeof(Player).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)
+			.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			.Where(f => !f.IsLiteral && !f.IsInitOnly);
+		if (statics == null) statics = fields.Select(f => new KeyValuePair<FieldInfo, object>(f, f.GetValue(null))).ToList();
+		foreach (var s in statics) s.Key.SetValue(null, s.Value);
+		Directory.CreateDirectory(folder);
+		Application.persistentDataPath = folder;
+		Debug.echo = false;
+		Time.timeScale = 1;
+		host = new Host { output = new StringWriter() };
+	}
+
+	public void Dispose() { Directory.Delete(folder, true); }
+
+	/// <summary>The active objects' components of a type.</summary>
+	protected static T[] All<T>() where T : Component {
+		return Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();
+	}
+	protected static T One<T>() where T : Component { return All<T>().Single(); }
+	protected static GameObject Find(string name) { return Engine.AllObjects().First(g => g.name == name); }
+}
