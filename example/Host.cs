@@ -16,6 +16,8 @@ public class Host {
 
 	public Host() {
 		Engine.Reset();
+		// A fixed seed, so a script plays the same way each run.
+		UnityEngine.Random.seed = 1;
 		Scenes.Register();
 	}
 

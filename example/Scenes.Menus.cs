@@ -46,7 +46,7 @@ public static partial class Scenes {
 
 	static void MainMenu() {
 		Holder();
-		Camera();
+		MainCamera();
 		Transform canvas = Obj("Canvas").transform;
 		GameObject ui = Obj("MainMenuUI");
 		InputFor(ui, InputIndex.One);
@@ -70,7 +70,7 @@ public static partial class Scenes {
 
 	static void Credits() {
 		Holder();
-		Camera();
+		MainCamera();
 		Transform canvas = Obj("Canvas").transform;
 		GameObject ui = Obj("CreditsUI");
 		CreditsUI credits = ui.AddComponent<CreditsUI>();
@@ -83,7 +83,7 @@ public static partial class Scenes {
 
 	static void PlayerSelection() {
 		Holder();
-		Camera();
+		MainCamera();
 		Transform canvas = Obj("Canvas").transform;
 		PlayerSelectionUI selection = Add<PlayerSelectionUI>("PlayerSelectionUI");
 		selection.transitionPrefab = TransitionPrefab();
@@ -110,7 +110,7 @@ public static partial class Scenes {
 		for (int i = 0; i < 6; i++) selector.playersImages[i].sprite = (Sprite)Asset(typeof(Sprite), "Avatar" + i);
 		selector.disabledUGSprites = Sprites("Disabled", 6);
 		selector.playersLocks = new Text[4];
-		for (int i = 0; i < 4; i++) selector.playersLocks[i] = Label("Progress", Obj("Lock" + i, go.transform, false).transform);
+		for (int i = 0; i < 4; i++) selector.playersLocks[i] = Label(name.Substring(0, 2) + "Progress" + i, Obj("Lock" + i, go.transform, false).transform);
 		return Fill(selector);
 	}
 }

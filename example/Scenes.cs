@@ -39,21 +39,22 @@ public static partial class Scenes {
 
 	public static Animator Clip(Animator animator, string trigger, float length, params string[] events) {
 		var clip = new AnimationClip { name = trigger, length = length };
-		foreach (string e in events) clip.AddEvent(new AnimationEvent { time = length, functionName = e });
+		// The events are spread evenly over the clip, the last one at its end.
+		for (int i = 0; i < events.Length; i++) clip.AddEvent(new AnimationEvent { time = length * (i + 1) / events.Length, functionName = events[i] });
 		animator.clips[trigger] = clip;
 		return animator;
 	}
 
 	/// <summary>
 	/// Gives each still-empty public field of a component or asset type a child object carrying
-	/// it, or a placeholder asset.
+	/// it (a prefab under the holder for a GameObject field named like one), or a placeholder asset.
 	/// </summary>
 	public static T Fill<T>(T component) where T : Component {
 		foreach (FieldInfo f in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) {
 			if (f.GetValue(component) != null || f.IsDefined(typeof(HideInInspector), false)) continue;
 			Type t = f.FieldType;
 			object value = null;
-			if (t == typeof(GameObject)) value = Obj(f.Name, component.transform);
+			if (t == typeof(GameObject)) value = Obj(f.Name, f.Name.EndsWith("Prefab") || component is ParticleManager ? prefabs : component.transform);
 			else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract) {
 				GameObject child = t == typeof(RectTransform) ? new GameObject(f.Name, typeof(RectTransform)) : Obj(f.Name);
 				child.transform.SetParent(component.transform, false);
@@ -106,10 +107,11 @@ public static partial class Scenes {
 		return button;
 	}
 
-	static void Camera(Transform parent = null) {
-		Camera camera = Add<Camera>("Main Camera", parent);
+	static Camera MainCamera() {
+		Camera camera = Add<Camera>("Main Camera");
 		camera.tag = "MainCamera";
 		camera.transform.position = new Vector3(0, 30, -20);
 		camera.transform.rotation = Quaternion.Euler(55, 0, 0);
+		return camera;
 	}
 }

@@ -71,9 +71,10 @@ public class CameraShake : MonoBehaviour
 
     public void shake(Vector3 direction, float variation, float duration)
     {
+        // A shake that is already running keeps its rest point, so the camera returns there.
+        if (timer <= 0)
+            originalPosition = target.transform.position;
         timer = duration;
-        // Calling this mid-shake records the already offset position as the new rest point.
-        originalPosition = target.transform.position;
         shakeDirection = direction;
         this.variation = variation;
     }

@@ -197,6 +197,8 @@ public class GameOverUI : MonoBehaviour {
 	IEnumerator notifyAchievementsUnlocked () {
 		// The count is read once. Achievements added while this runs are not shown in this pass.
 		int count = AchievementManager.Instance.unclockedAchievements.Count;
+		// The waits keep their own last time, apart from the one Update advances every frame.
+		float waitLastTime = Time.realtimeSinceStartup;
 		for (int i = 0; i < count; i++) {
 			Debug.Log ("Current Index - " + i);
 			Achievement currentAchievement = AchievementManager.Instance.unclockedAchievements [i];
@@ -214,11 +216,9 @@ public class GameOverUI : MonoBehaviour {
 
 			float delay = 0;
 			while (delay < 1.0f) {
-				// This waits about 1 s in realtime while paused. It shares lastTime with Update,
-				// which advances it in the same frames, so each frame adds only part of its real
-				// time and the wait can run longer than 1 s.
-				float deltaTime = Time.realtimeSinceStartup - lastTime;
-				lastTime = Time.realtimeSinceStartup;
+				// This waits 1 s in realtime while paused.
+				float deltaTime = Time.realtimeSinceStartup - waitLastTime;
+				waitLastTime = Time.realtimeSinceStartup;
 				
 				delay += deltaTime;
 				
@@ -245,8 +245,8 @@ public class GameOverUI : MonoBehaviour {
 				
 				delay = 0;
 				while (delay < 1.0f) {
-					float deltaTime = Time.realtimeSinceStartup - lastTime;
-					lastTime = Time.realtimeSinceStartup;
+					float deltaTime = Time.realtimeSinceStartup - waitLastTime;
+					waitLastTime = Time.realtimeSinceStartup;
 					
 					delay += deltaTime;
 					

@@ -662,6 +662,7 @@ public class Player : MonoBehaviour {
 		
 		transform.position = respawPosition;
 
+		modelTransform.gameObject.SetActive( true );
 		frontAnimator.gameObject.SetActive( true );
 		backAnimator.gameObject.SetActive( false );
 

@@ -91,16 +91,16 @@ public class SoundManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Picks one source with roughly equal odds by splitting a 0-99 roll into equal bands. With 3
-	/// sources, div is 33 and iterations is 3, so rolls 0-32, 33-65 and 66-98 play sources 0, 1 and
-	/// 2. Because of integer division, a roll of 99 plays nothing. An empty array plays nothing,
-	/// and a null array would throw on Length.
+	/// Picks one source with equal odds by splitting the roll into equal bands. With 3 sources,
+	/// div is 33 and iterations is 3, so rolls 0-32, 33-65 and 66-98 play sources 0, 1 and 2; the
+	/// roll stays below div * iterations, so it always falls in a band. An empty array plays
+	/// nothing, and a null array would throw on Length.
 	/// </summary>
 	private void playRandomSoundArray (AudioSource[] sources) {
 		if(sources.Length > 0) {
 			int div = 100 / sources.Length;
 			int iterations = 100 / div;
-			int roll = Random.Range (0, 100);
+			int roll = Random.Range (0, div * iterations);
 			for (int i=0; i<iterations; i++) { 
 				if(roll < (div + (i*div))) {
 					sources [i].Play ();

@@ -32,6 +32,16 @@ public abstract class GameTest : IDisposable {
 
 	public void Dispose() { Directory.Delete(folder, true); }
 
+	/// <summary>Opens the game level directly, as the level allows, with the language loaded and the in-game hints off unless asked for.</summary>
+	protected void Arena(PlayerType second = PlayerType.None, bool hints = false) {
+		Localize.load();
+		UIManager.playerTwoType = second;
+		TutorialUI.runTutorial = false;
+		TutorialManager.runInGameTutorial = hints;
+		Engine.LoadLevelNow("singleplayer");
+		host.Wait(0.1f);
+	}
+
 	/// <summary>The active objects' components of a type.</summary>
 	protected static T[] All<T>() where T : Component {
 		return Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();

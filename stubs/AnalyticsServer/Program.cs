@@ -2,6 +2,7 @@
 // Usage: AnalyticsServer <port> [file]. Listens on 127.0.0.1:<port>, also as an HTTP proxy (absolute-URI request
 // lines), takes form POSTs to the path Analytics uses (Path below), appends each record as one JSON line to the file
 // (default analytics.log) and answers 200 with that line. Anything else gets 404. Runs until killed.
+// Tests start it in-process with AnalyticsServer.Start (port 0 picks a free one) and stop the listener it returns.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,27 +12,36 @@ using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.RegularExpressions;
+using System.Threading;
 using System.Threading.Tasks;
 
-static class Program {
-	const string Path = "/dev/porcunipine/analytics.php";
+public static class AnalyticsServer {
+	public const string Path = "/dev/porcunipine/analytics.php";
 	static readonly object fileLock = new object();
 	static readonly JsonSerializerOptions json = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
-	static string file;
 
 	static void Main(string[] args) {
-		int port = int.Parse(args[0]);
-		file = args.Length > 1 ? args[1] : "analytics.log";
-		var listener = new TcpListener(IPAddress.Loopback, port);
-		listener.Start();
-		Console.WriteLine($"Analytics stand-in on http://127.0.0.1:{port}{Path}, storing to {System.IO.Path.GetFullPath(file)}");
-		while (true) {
-			var client = listener.AcceptTcpClient();
-			Task.Run(() => { using (client) try { Handle(client.GetStream()); } catch (Exception e) { Console.WriteLine("error: " + e.Message); } });
-		}
+		string file = args.Length > 1 ? args[1] : "analytics.log";
+		var listener = Start(int.Parse(args[0]), file, Console.Out);
+		Console.WriteLine($"Analytics stand-in on http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}{Path}, storing to {System.IO.Path.GetFullPath(file)}");
+		Thread.Sleep(Timeout.Infinite);
 	}
 
-	static void Handle(NetworkStream net) {
+	/// <summary>Listens on 127.0.0.1:port (0: a free port) and serves each connection in the background until the listener is stopped.</summary>
+	public static TcpListener Start(int port, string file, TextWriter log) {
+		var listener = new TcpListener(IPAddress.Loopback, port);
+		listener.Start();
+		Task.Run(() => {
+			while (true) {
+				TcpClient client;
+				try { client = listener.AcceptTcpClient(); } catch (Exception e) when (e is SocketException || e is ObjectDisposedException || e is InvalidOperationException) { return; }
+				Task.Run(() => { using (client) try { Handle(client.GetStream(), file, log); } catch (Exception e) { log.WriteLine("error: " + e.Message); } });
+			}
+		});
+		return listener;
+	}
+
+	static void Handle(NetworkStream net, string file, TextWriter log) {
 		var s = new BufferedStream(net);
 		var parts = ReadLine(s).Split(' ');
 		if (parts.Length < 3) return;
@@ -48,13 +58,13 @@ static class Program {
 		}
 		var body = new byte[headers.TryGetValue("Content-Length", out var len) ? int.Parse(len) : 0];
 		s.ReadExactly(body);
-		Console.WriteLine($"{method} {target}");
+		log.WriteLine($"{method} {target}");
 		if (method != "POST" || path != Path) { Reply(net, "404 Not Found", "text/plain", "not found"); return; }
 		headers.TryGetValue("Content-Type", out var type);
 		var record = ParseForm(Encoding.UTF8.GetString(body), type ?? "");
 		string stored = JsonSerializer.Serialize(record, json);
 		lock (fileLock) File.AppendAllText(file, stored + "\n");
-		Console.WriteLine("stored " + stored);
+		log.WriteLine("stored " + stored);
 		Reply(net, "200 OK", "application/json; charset=utf-8", stored);
 	}
 

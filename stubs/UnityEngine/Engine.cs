@@ -267,6 +267,19 @@ namespace UnityEngine {
 			}
 		}
 
+		/// <summary>Like Unity's serializer, gives empty serialized fields an empty array, list, string or serializable object.</summary>
+		internal static void InitSerialized(object target) {
+			for (Type t = target.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					if (f.IsNotSerialized || !f.IsPublic && !f.IsDefined(typeof(SerializeField)) || f.GetValue(target) != null) continue;
+					Type type = f.FieldType;
+					if (type.IsArray) f.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
+					else if (type == typeof(string)) f.SetValue(target, "");
+					else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) || type == typeof(AnimationCurve))
+						f.SetValue(target, Activator.CreateInstance(type));
+				}
+		}
+
 		// ---- cloning ----
 
 		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation) {
@@ -307,8 +320,10 @@ namespace UnityEngine {
 			for (Type t = from.GetType(); t != null && t != typeof(object) && t != stopAt; t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					object value = f.GetValue(from);
-					// Like Unity, fields it doesn't serialize keep the copy's own initial value.
-					if (f.IsNotSerialized || value is Delegate || value is IEnumerable && !(value is string) && !(value is IList)) continue;
+					// The engine's own parts copy their tables; like Unity, a script's fields that it
+					// doesn't serialize keep the copy's own initial value.
+					if (value is IDictionary && t.Assembly == typeof(Engine).Assembly) value = Activator.CreateInstance(value.GetType(), value);
+					else if (f.IsNotSerialized || value is Delegate || value is IEnumerable && !(value is string) && !(value is IList) && !(value is Object)) continue;
 					f.SetValue(to, Remap(value, map));
 				}
 			}

@@ -124,6 +124,7 @@ namespace UnityEngine {
 				return transform.ReplaceWithRect();
 			}
 			var c = (Component)Activator.CreateInstance(type, true);
+			if (c is MonoBehaviour) Engine.InitSerialized(c);
 			c.Attach(this);
 			if (activeInHierarchy) Engine.Activate(c);
 			return c;

@@ -50,6 +50,10 @@ namespace UnityEngine {
 		public void Play(string stateName) { SetTrigger(stateName); }
 		public string lastTrigger { get { return triggers.Count == 0 ? null : triggers[triggers.Count - 1]; } }
 
+		/// <summary>The clip under "Entry", if any, plays each time the animator is enabled, as a default state does.</summary>
+		void OnEnable() { if (clips.ContainsKey("Entry")) SetTrigger("Entry"); }
+		void OnDisable() { playing = null; }
+
 		void Update() {
 			if (playing == null) return;
 			clipTime += Time.deltaTime * speed;

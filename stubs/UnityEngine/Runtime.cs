@@ -231,7 +231,8 @@ namespace UnityEngine {
 				request = form == null ? Fetch(client.GetAsync(url)) : Fetch(client.PostAsync(url, new FormUrlEncodedContent(form.fields)));
 			} else {
 				string path = url.StartsWith("file://") ? url.Substring(7) : url;
-				request = Task.Run(() => File.ReadAllBytes(path));
+				// Read at once rather than on a worker thread, so runs repeat exactly whatever the machine's load.
+				try { request = Task.FromResult(File.ReadAllBytes(path)); } catch (Exception e) { request = Task.FromException<byte[]>(e); }
 			}
 		}
 		static async Task<byte[]> Fetch(Task<HttpResponseMessage> send) {
