@@ -31,11 +31,12 @@ public static partial class Scenes {
 		CameraShake shake = camera.AddComponent<CameraShake>();
 		shake.target = camera;
 		shake.shakeDuration = 0.3f;
-		Transform canvas = Obj("Canvas", null).transform;
-
+		// The game's UI object comes before the canvas, so its Update reads the Pause button before
+		// the pause panel's does: a second press resumes once instead of resuming and pausing again.
 		GameObject ui = Obj("SingleplayerUI");
 		InputFor(ui, InputIndex.One);
 		SingleplayerUI single = ui.AddComponent<SingleplayerUI>();
+		Transform canvas = Obj("Canvas", null).transform;
 		single.particleManager = Fill(Add<ParticleManager>("ParticleManager", prefabs)).gameObject;
 		single.soundManager = SoundManagerPrefab();
 		single.achievementPrefab = AchievementPrefab();

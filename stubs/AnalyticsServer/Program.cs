@@ -1,6 +1,6 @@
 // Stand-in for the analytics endpoint that Analytics posts its match statistics to.
 // Usage: AnalyticsServer <port> [file]. Listens on 127.0.0.1:<port>, also as an HTTP proxy (absolute-URI request
-// lines), takes form POSTs to the path Analytics uses (Path below), appends each record as one JSON line to the file
+// lines), takes form POSTs to the script Analytics uses (any path ending in Script below), appends each record as one JSON line to the file
 // (default analytics.log) and answers 200 with that line. Anything else gets 404. Runs until killed.
 // Tests start it in-process with AnalyticsServer.Start (port 0 picks a free one) and stop the listener it returns.
 using System;
@@ -16,14 +16,14 @@ using System.Threading;
 using System.Threading.Tasks;
 
 public static class AnalyticsServer {
-	public const string Path = "/dev/porcunipine/analytics.php";
+	public const string Script = "/analytics.php";
 	static readonly object fileLock = new object();
 	static readonly JsonSerializerOptions json = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
 	static void Main(string[] args) {
 		string file = args.Length > 1 ? args[1] : "analytics.log";
 		var listener = Start(int.Parse(args[0]), file, Console.Out);
-		Console.WriteLine($"Analytics stand-in on http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}{Path}, storing to {System.IO.Path.GetFullPath(file)}");
+		Console.WriteLine($"Analytics stand-in on http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}, storing to {System.IO.Path.GetFullPath(file)}");
 		Thread.Sleep(Timeout.Infinite);
 	}
 
@@ -59,7 +59,7 @@ public static class AnalyticsServer {
 		var body = new byte[headers.TryGetValue("Content-Length", out var len) ? int.Parse(len) : 0];
 		s.ReadExactly(body);
 		log.WriteLine($"{method} {target}");
-		if (method != "POST" || path != Path) { Reply(net, "404 Not Found", "text/plain", "not found"); return; }
+		if (method != "POST" || !path.EndsWith(Script)) { Reply(net, "404 Not Found", "text/plain", "not found"); return; }
 		headers.TryGetValue("Content-Type", out var type);
 		var record = ParseForm(Encoding.UTF8.GetString(body), type ?? "");
 		string stored = JsonSerializer.Serialize(record, json);

@@ -37,6 +37,11 @@ namespace UnityEngine {
 
 		/// <summary>Forgets every object, level, key, time and log line, for a fresh start in one process.</summary>
 		public static void Reset() {
+			// The old objects are gone, as when the player quits: they compare equal to null, so registries that hold them drop them.
+			foreach (GameObject go in AllObjects().ToList()) {
+				go.destroyed = true;
+				foreach (Component c in go.components) c.destroyed = true;
+			}
 			roots.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); delayedDestroys.Clear();
 			endOfFrame.Clear(); levels.Clear(); pendingLevel = -1; frameCount = 0; fixedTime = 0;
 			Time.Reset(); Input.Reset(); Debug.log.Clear(); Application.Reset(); PlayerPrefs.Reload(); Physics.Reset();
