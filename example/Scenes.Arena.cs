@@ -68,7 +68,11 @@ public static partial class Scenes {
 		GameObject mountain = Obj("ClothMountain");
 		Body(mountain, "ClothMountain", 2.5f, 1.25f);
 		mountain.layer = Layer("Obstacle");
-		Fill(mountain.AddComponent<Susie>());
+		// Susie sits inside her cloth mountain: an enemy touches the mountain first (the reach-Susie
+		// hint, the slowdown), then takes a life when it reaches her.
+		GameObject susie = Obj("Susie", mountain.transform);
+		Body(susie, "Untagged", 2.25f, 1.25f);
+		Fill(susie.AddComponent<Susie>());
 		foreach (Vector3 p in new[] { new Vector3(-9, 0, 2), new Vector3(9, 0, 2) }) {
 			GameObject obstacle = Obj("Obstacle");
 			obstacle.transform.position = p;
@@ -84,7 +88,8 @@ public static partial class Scenes {
 
 		GameObject coin = Obj("Coin", prefabs);
 		Body(coin, "Coin", 0.5f, 0.5f);
-		coin.AddComponent<Rigidbody>();
+		// Drag stands for the floor's friction, so a dropped coin comes to rest instead of sliding away.
+		coin.AddComponent<Rigidbody>().drag = 2;
 		coin.AddComponent<Coin>();
 		Add<CoinManager>("CoinManager").coinPrefab = coin;
 	}
@@ -131,10 +136,13 @@ public static partial class Scenes {
 		GameOverUI over = go.AddComponent<GameOverUI>();
 		over.eventSystem = events;
 		over.buttons = MenuButtons(go.transform, "PlayAgain", "BackToMenu");
-		over.scoreNormal = Label("ScoreNormal", go.transform);
+		// The plain score and the previous best show in their panels; a new best shows alone.
+		over.scoresAnimator = Add<Animator>("Scores", go.transform);
+		over.scoreNormal = Label("ScoreNormal", over.scoresAnimator.transform);
 		over.scoreBest = Label("ScoreBest", go.transform);
-		over.scorePreviousBest = Label("ScorePreviousBest", go.transform);
-		over.previousBestText = Add<CurvedText>("PreviousBestText", go.transform);
+		over.pochetBestTextContainer = Obj("PochetBestText", go.transform);
+		over.scorePreviousBest = Label("ScorePreviousBest", over.pochetBestTextContainer.transform);
+		over.previousBestText = Add<CurvedText>("PreviousBestText", over.pochetBestTextContainer.transform);
 		over.previousBestText.text = "PREVIOUS BEST";
 		over.achievementDoneText = Label("AchievementDone", go.transform);
 		over.achievementUnlockedText = Label("AchievementUnlocked", go.transform);
@@ -181,7 +189,9 @@ public static partial class Scenes {
 		go.layer = Layer("Enemy");
 		T enemy = go.AddComponent<T>();
 		enemy.enemyCollider = Body(go, "Enemy", 1.25f, 1.25f);
-		go.AddComponent<Rigidbody>();
+		// Drag stands for the floor's friction: a horse's dash ends in a stop, not a slide (lamps stop
+		// themselves, fans move by position).
+		go.AddComponent<Rigidbody>().drag = enemy is Horse ? 5 : 0;
 		enemy.materials = new[] { new Material((Shader)null) };
 		enemy.modelTransform = Obj("Model", go.transform).transform;
 		if (enemy is Fan fan) fan.fanTrail = Add<Trail>("FanTrail", go.transform);
@@ -218,7 +228,8 @@ public static partial class Scenes {
 		InputFor(go, InputIndex.One);
 		go.AddComponent<Animator>();
 		go.AddComponent<Rigidbody>().useGravity = false;
-		Body(go, "Player", 1, 0.75f);
+		// Centred high enough that an arm's ray at height 2 meets it nearly side-on and bounces back.
+		Body(go, "Player", 1.1f, 1);
 		Player player = go.AddComponent<Player>();
 		player.type = type;
 		player.materials = new[] { new Material((Shader)null) };

@@ -121,7 +121,7 @@ namespace UnityEngine {
 					if (Vector3.Distance(a.Center, b.Center) >= a.Radius + b.Radius) continue;
 					now.Add((a, b));
 				}
-			foreach (var (a, b) in now) {
+			foreach (var (a, b) in now.ToList()) {
 				if (!a.Live || !b.Live) continue;
 				bool enter = !touching.Contains((a, b));
 				Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
@@ -134,6 +134,10 @@ namespace UnityEngine {
 					Vector3 relative = (ra != null ? ra.velocity : Vector3.zero) - (rb != null ? rb.velocity : Vector3.zero);
 					Send(a, message, new Collision { collider = b, relativeVelocity = relative });
 					Send(b, message, new Collision { collider = a, relativeVelocity = -relative });
+				} else {
+					// Kinematic or static on both sides makes no contact, so a body that turns
+					// dynamic while overlapping enters then, as in Unity.
+					now.Remove((a, b));
 				}
 			}
 			touching = now;
