@@ -79,7 +79,6 @@ public class Host {
 public static class Program {
 	public static int Main(string[] args) {
 		TextReader script = args.Length > 0 ? File.OpenText(args[0]) : Console.In;
-		Debug.echo = false;
 		var host = new Host();
 		host.Start();
 		string line;

@@ -109,7 +109,7 @@ namespace UnityEngine {
 		static void Write(string kind, object message) {
 			string line = kind + (message == null ? "Null" : message.ToString());
 			log.Add(line);
-			if (echo) Console.WriteLine(line);
+			if (echo) Console.Error.WriteLine(line);
 		}
 		public static void Log(object message) { Write("", message); }
 		public static void Log(object message, Object context) { Write("", message); }
