@@ -26,13 +26,6 @@ public class BetterList<T> {
 		buffer[size++] = item;
 	}
 
-	public void Insert(int index, T item) {
-		if (buffer == null || size == buffer.Length) Grow();
-		if (index < 0 || index >= size) { buffer[size++] = item; return; }
-		System.Array.Copy(buffer, index, buffer, index + 1, size - index);
-		buffer[index] = item;
-		++size;
-	}
 
 	public int IndexOf(T item) {
 		if (buffer == null) return -1;

@@ -7,7 +7,6 @@ using UnityEngine;
 public class InvBaseItem {
 	public enum Slot { None, Weapon, Shield, Body, Shoulders, Bracers, Boots, Trinket, _LastDoNotUse }
 
-	public int id16;
 	public string name;
 	public Slot slot = Slot.None;
 	public int minItemLevel = 1;
@@ -66,20 +65,7 @@ public class InvDatabase : MonoBehaviour {
 		return (db != null && index < db.items.Count) ? db.items[index] : null;
 	}
 
-	public static InvBaseItem FindByName(string exact) {
-		foreach (InvDatabase db in list)
-			foreach (InvBaseItem item in db.items)
-				if (item.name == exact) return item;
-		return null;
-	}
 
-	public static int FindItemID(InvBaseItem item) {
-		foreach (InvDatabase db in list) {
-			int index = db.items.IndexOf(item);
-			if (index >= 0) return (db.databaseID << 16) | index;
-		}
-		return -1;
-	}
 }
 
 public class InvEquipment : MonoBehaviour {

@@ -16,8 +16,6 @@ public abstract class UIItemSlot : MonoBehaviour {
 
 public class UIItemStorage : MonoBehaviour {
 	public int maxItemCount = 8;
-	public int maxRows = 4;
-	public int maxColumns = 4;
 
 	[System.NonSerialized] List<InvGameItem> mItems;
 

@@ -31,7 +31,6 @@ public abstract class UITweener : MonoBehaviour {
 		}
 	}
 
-	public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
 
 	protected virtual void Update() {
 		float delta = ignoreTimeScale ? RealTime.deltaTime : Time.deltaTime;
@@ -71,7 +70,6 @@ public abstract class UITweener : MonoBehaviour {
 		OnUpdate(val, isFinished);
 	}
 
-	public void PlayForward() { Play(true); }
 
 	public void Play(bool forward) {
 		mAmountPerDelta = Mathf.Abs(amountPerDelta);
@@ -79,11 +77,6 @@ public abstract class UITweener : MonoBehaviour {
 		enabled = true;
 	}
 
-	public void ResetToBeginning() {
-		mStarted = false;
-		mFactor = amountPerDelta < 0f ? 1f : 0f;
-		Sample(mFactor, false);
-	}
 
 	protected abstract void OnUpdate(float factor, bool isFinished);
 

@@ -23,8 +23,6 @@ namespace PigeonCoopToolkit.Effects.Trails {
 
 		List<PCTrailPoint> points { get { return mPoints ?? (mPoints = new List<PCTrailPoint>()); } }
 
-		public IList<PCTrailPoint> ActivePoints { get { return points.AsReadOnly(); } }
-		public int NumPoints { get { return points.Count; } }
 
 		protected virtual void LateUpdate() {
 			float dt = Time.deltaTime;

@@ -29,7 +29,6 @@ namespace UnityEngine {
 		/// <summary>Registers a level in build order; build makes its objects, as the scene file would.</summary>
 		public static void AddLevel(string name, Action build) { levels.Add(new KeyValuePair<string, Action>(name, build)); }
 		public static int LevelIndex(string name) { return levels.FindIndex(l => l.Key == name); }
-		public static string LevelName(int index) { return index >= 0 && index < levels.Count ? levels[index].Key : ""; }
 		internal static void RequestLevel(int index) {
 			if (index < 0 || index >= levels.Count) { Debug.LogError("Level " + index + " couldn't be loaded"); return; }
 			pendingLevel = index;
@@ -80,7 +79,6 @@ namespace UnityEngine {
 				Time.inFixed = true;
 				foreach (Behaviour b in StartPending()) if (Live(b)) Call(b, "FixedUpdate");
 				Physics.Step(fixedStep);
-				RunCoroutines(c => c.waitFor is WaitForFixedUpdate);
 				Time.inFixed = false;
 			}
 			foreach (Behaviour b in StartPending()) if (Live(b)) Call(b, "Update");

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's state-only parts: Animator (with clip events), ParticleSystem,
-// AudioSource, Material, Renderer, Camera, Gizmos and the assets (Texture2D, Sprite, Font,
+// AudioSource, Material, Camera, Gizmos and the assets (Texture2D, Sprite, Font,
 // AudioClip). They record what they are told so the host and tests can read it.
 using System;
 using System.Collections.Generic;
@@ -25,7 +25,6 @@ namespace UnityEngine {
 		public List<string> triggers = new List<string>();
 		public Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		public Dictionary<string, float> floats = new Dictionary<string, float>();
-		public Dictionary<string, int> ints = new Dictionary<string, int>();
 		/// <summary>Clips played by a trigger; their events are sent to this object after their time.</summary>
 		public Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
 		AnimationClip playing;
@@ -40,13 +39,9 @@ namespace UnityEngine {
 				nextEvent = 0;
 			}
 		}
-		public void ResetTrigger(string name) { }
 		public void SetBool(string name, bool value) { bools[name] = value; }
 		public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
 		public void SetFloat(string name, float value) { floats[name] = value; }
-		public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0; }
-		public void SetInteger(string name, int value) { ints[name] = value; }
-		public int GetInteger(string name) { return ints.TryGetValue(name, out int v) ? v : 0; }
 		public void Play(string stateName) { SetTrigger(stateName); }
 		public string lastTrigger { get { return triggers.Count == 0 ? null : triggers[triggers.Count - 1]; } }
 
@@ -68,13 +63,8 @@ namespace UnityEngine {
 
 	public class ParticleSystem : Component {
 		public bool isPlaying { get; private set; }
-		public bool isStopped { get { return !isPlaying; } }
-		public int particleCount { get; private set; }
 		public bool loop = true;
 		public float duration = 5;
-		public float startSize = 1;
-		public Color startColor = Color.white;
-		public float playbackSpeed = 1;
 		public bool enableEmission = true;
 		public int playCount { get; private set; }
 
@@ -90,13 +80,6 @@ namespace UnityEngine {
 			if (withChildren) foreach (ParticleSystem child in Children()) child.Stop(false);
 		}
 		public void Pause() { isPlaying = false; }
-		public void Clear() { Clear(true); }
-		public void Clear(bool withChildren) {
-			particleCount = 0;
-			if (withChildren) foreach (ParticleSystem child in Children()) child.Clear(false);
-		}
-		public void Emit(int count) { particleCount += count; }
-		public void Simulate(float t) { }
 		IEnumerable<ParticleSystem> Children() { return GetComponentsInChildren<ParticleSystem>(true).Where(p => p != this); }
 	}
 
@@ -107,9 +90,7 @@ namespace UnityEngine {
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
 		public float volume = 1;
-		public float pitch = 1;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 		/// <summary>Every clip played, in order, for the host and tests to read.</summary>
 		public List<AudioClip> played = new List<AudioClip>();
@@ -121,7 +102,6 @@ namespace UnityEngine {
 			played.Add(clip);
 			endsAt = Time.realtimeSinceStartup + clip.length;
 		}
-		public void PlayDelayed(float delay) { Play(); }
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1); }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) played.Add(clip); }
 		public void Stop() { endsAt = -1; }
@@ -131,55 +111,26 @@ namespace UnityEngine {
 		void OnDisable() { Stop(); }
 	}
 
-	public class AudioListener : Behaviour {
-		public static float volume = 1;
-		public static bool pause;
-	}
-
 	public class Shader : Object {
-		public static Shader Find(string name) { return new Shader { name = name }; }
 	}
 
 	public class Material : Object {
 		public Shader shader;
 		public Dictionary<string, float> floats = new Dictionary<string, float>();
 		public Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		public Texture mainTexture;
 
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source) {
 			shader = source.shader;
 			floats = new Dictionary<string, float>(source.floats);
 			colors = new Dictionary<string, Color>(source.colors);
-			mainTexture = source.mainTexture;
 		}
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-		public float GetFloat(string propertyName) { return floats.TryGetValue(propertyName, out float v) ? v : 0; }
 		public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
-		public Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out Color c) ? c : Color.white; }
-		public bool HasProperty(string propertyName) { return floats.ContainsKey(propertyName) || colors.ContainsKey(propertyName); }
 	}
-
-	public class Renderer : Component {
-		public bool enabled = true;
-		public Material material;
-		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public Material[] materials { get { return new[] { material }; } set { material = value.FirstOrDefault(); } }
-		public int sortingOrder;
-	}
-	public class MeshRenderer : Renderer { }
-	public class SpriteRenderer : Renderer {
-		public Sprite sprite;
-		public Color color = Color.white;
-	}
-	public class LineRenderer : Renderer { }
 
 	public class Camera : Behaviour {
 		public float fieldOfView = 60;
-		public float orthographicSize = 5;
-		public bool orthographic;
-		public Color backgroundColor;
 		/// <summary>A perspective projection onto the Screen's pixels; z is the depth in front of the camera.</summary>
 		public Vector3 WorldToScreenPoint(Vector3 position) {
 			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
@@ -201,8 +152,6 @@ namespace UnityEngine {
 		/// <summary>Every line drawn, as (from, to), for the host and tests to read.</summary>
 		public static List<KeyValuePair<Vector3, Vector3>> lines = new List<KeyValuePair<Vector3, Vector3>>();
 		public static void DrawLine(Vector3 from, Vector3 to) { lines.Add(new KeyValuePair<Vector3, Vector3>(from, to)); }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawSphere(Vector3 center, float radius) { }
 	}
 
 	public class Texture : Object {

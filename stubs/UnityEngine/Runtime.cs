@@ -26,7 +26,6 @@ namespace UnityEngine {
 		public static float fixedDeltaTime = Engine.fixedStep;
 		/// <summary>The host's unscaled clock, so runs repeat exactly.</summary>
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return frameTime; } }
 		public static int frameCount { get { return Engine.frameCount; } }
 		internal static bool inFixed;
 		static float frameDelta, frameTime;
@@ -47,11 +46,7 @@ namespace UnityEngine {
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool GetButton(string buttonName) { return held.Contains(buttonName); }
 		public static bool GetButtonDown(string buttonName) { return down.Contains(buttonName); }
-		public static bool GetButtonUp(string buttonName) { return up.Contains(buttonName); }
-		public static bool anyKeyDown { get { return down.Count > 0; } }
-		public static float GetAxis(string axisName) { return 0; }
 
 		/// <summary>The host presses (true) or releases (false) a KeyCode or a virtual button name; seen from the next frame.</summary>
 		public static void Set(object keyOrButton, bool pressed) { pending.Add(new KeyValuePair<object, bool>(keyOrButton, pressed)); }
@@ -68,16 +63,10 @@ namespace UnityEngine {
 		internal static void Reset() { held.Clear(); down.Clear(); up.Clear(); pending.Clear(); }
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13 }
-
 	public static class Application {
 		public static int loadedLevel { get; internal set; } = -1;
 		public static string loadedLevelName { get; internal set; } = "";
-		public static int levelCount { get { return Engine.LevelIndex(null) + 1; } }
 		public static int targetFrameRate = -1;
-		public static bool isEditor { get { return false; } }
-		public static bool isWebPlayer { get { return false; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		/// <summary>The build output folder; the host may point it elsewhere.</summary>
 		public static string dataPath = AppContext.BaseDirectory.TrimEnd('/', '\\');
 		/// <summary>Where PlayerPrefs are kept; the host or a test may point it elsewhere.</summary>
@@ -96,8 +85,6 @@ namespace UnityEngine {
 			externalCalls.Add(call);
 			Debug.Log("ExternalCall " + call);
 		}
-		public static void Quit() { }
-		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 		internal static void Reset() { loadedLevel = -1; loadedLevelName = ""; externalCalls.Clear(); }
 	}
 
@@ -121,8 +108,6 @@ namespace UnityEngine {
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 	}
 
 	public static class PlayerPrefs {
@@ -151,14 +136,7 @@ namespace UnityEngine {
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return int.TryParse(Get(key), out int v) ? v : defaultValue; }
 		public static void SetInt(string key, int value) { Set(key, value.ToString()); }
-		public static float GetFloat(string key, float defaultValue = 0) {
-			return float.TryParse(Get(key), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float v) ? v : defaultValue;
-		}
-		public static void SetFloat(string key, float value) { Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-		public static string GetString(string key, string defaultValue = "") { return Get(key) ?? defaultValue; }
-		public static void SetString(string key, string value) { Set(key, value); }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void Save() {
 			Directory.CreateDirectory(Application.persistentDataPath);
@@ -219,7 +197,7 @@ namespace UnityEngine {
 	}
 
 	/// <summary>Reads a file (a path or file:// URL) or does a real HTTP GET, or a form POST when given a form.</summary>
-	public class WWW : IDisposable {
+	public class WWW {
 		static readonly HttpClient client = new HttpClient();
 		readonly Task<byte[]> request;
 		public string url { get; private set; }
@@ -260,13 +238,10 @@ namespace UnityEngine {
 			}
 		}
 		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
-		public void Dispose() { }
 	}
 
 	public static class Screen {
 		public static int width = 1280;
 		public static int height = 720;
-		public static bool fullScreen;
-		public static bool showCursor = true;
 	}
 }

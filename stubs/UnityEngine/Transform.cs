@@ -49,11 +49,6 @@ namespace UnityEngine {
 			return null;
 		}
 		public Transform FindChild(string name) { return Find(name); }
-		public bool IsChildOf(Transform parent) {
-			for (Transform t = this; t != null; t = t.m_Parent) if (t == parent) return true;
-			return false;
-		}
-		public void DetachChildren() { foreach (Transform child in children.ToArray()) child.parent = null; }
 
 		public Vector3 position {
 			get { return m_Parent == null ? localPosition : m_Parent.TransformPoint(localPosition); }
@@ -93,13 +88,7 @@ namespace UnityEngine {
 			Vector3 s = lossyScale;
 			return new Vector3(Div(p.x, s.x), Div(p.y, s.y), Div(p.z, s.z));
 		}
-		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-		public void Translate(Vector3 translation, Space relativeTo) {
-			position += relativeTo == Space.Self ? rotation * translation : translation;
-		}
 		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
 		public void Rotate(Vector3 eulerAngles, Space relativeTo) {
@@ -113,8 +102,6 @@ namespace UnityEngine {
 			if (relativeTo == Space.Self) localRotation = localRotation * q;
 			else rotation = q * rotation;
 		}
-		public void LookAt(Vector3 worldPosition) { forward = worldPosition - position; }
-		public void LookAt(Transform target) { LookAt(target.position); }
 
 		internal RectTransform ReplaceWithRect() {
 			var rect = new RectTransform { localPosition = localPosition, localRotation = localRotation, localScale = localScale };
@@ -141,8 +128,6 @@ namespace UnityEngine {
 	public class RectTransform : Transform {
 		public Vector2 anchoredPosition;
 		public Vector2 sizeDelta = new Vector2(100, 100);
-		public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
 		public Vector2 pivot = new Vector2(0.5f, 0.5f);
 		public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
 	}

@@ -10,7 +10,6 @@ namespace UnityEngine {
 		public Vector3 position;
 		public Vector3 normal;
 		public Color color;
-		public Vector2 uv0;
 		public static UIVertex simpleVert = new UIVertex { color = Color.white, normal = Vector3.back };
 	}
 }
@@ -29,7 +28,6 @@ namespace UnityEngine.EventSystems {
 	public class EventSystem : UIBehaviour {
 		public static EventSystem current { get; set; }
 		public GameObject currentSelectedGameObject { get; private set; }
-		public GameObject firstSelectedGameObject;
 
 		protected override void OnEnable() { current = this; }
 		public void SetSelectedGameObject(GameObject selected) { SetSelectedGameObject(selected, null); }
@@ -78,8 +76,6 @@ namespace UnityEngine.UI {
 		[SerializeField] string m_Text = "";
 		public Font font;
 		public int fontSize = 14;
-		public float lineSpacing = 1;
-		public bool supportRichText = true;
 
 		public virtual string text {
 			get { return m_Text; }
@@ -112,8 +108,6 @@ namespace UnityEngine.UI {
 		public enum Type { Simple, Sliced, Tiled, Filled }
 		public Sprite sprite;
 		public Type type;
-		public float fillAmount = 1;
-		public bool preserveAspect;
 		public override void SetNativeSize() {
 			if (sprite != null && rectTransform != null) rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
 		}
@@ -129,12 +123,8 @@ namespace UnityEngine.UI {
 
 	public class Shadow : BaseVertexEffect {
 		public Color effectColor = new Color(0, 0, 0, 0.5f);
-		public Vector2 effectDistance = new Vector2(1, -1);
-		public bool useGraphicAlpha = true;
 		public override void ModifyVertices(List<UIVertex> verts) { }
 	}
-
-	public class Outline : Shadow { }
 
 	public class Selectable : UIBehaviour {
 		public bool interactable = true;
@@ -154,8 +144,6 @@ namespace UnityEngine.Events {
 	public class UnityEvent {
 		List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
 	}
 }
