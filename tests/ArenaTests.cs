@@ -22,14 +22,6 @@ public class ArenaTests : GameTest {
 		return enemy;
 	}
 
-	/// <summary>Waits (at most the given seconds) until the condition holds.</summary>
-	bool Until(System.Func<bool> done, float seconds, float step = Host.FrameTime) {
-		for (float t = 0; t < seconds && !done(); t += step) host.Wait(step);
-		return done();
-	}
-
-	void NoExceptions() { Assert.DoesNotContain(Debug.log, l => l.StartsWith("Exception")); }
-
 	// Job 7
 	[Fact]
 	public void ArmsAreThrownOneThenTwoBounceOffTheWallComeBackAndArePickedUp() {
@@ -86,12 +78,12 @@ public class ArenaTests : GameTest {
 		// Once spawned it is set down close to Susie: its next hop reaches her, which frees the wave.
 		host.Wait(3.3f);
 		lamp.transform.position = new Vector3(-4.5f, 0, 0);
-		Assert.True(Until(() => Susie.Instance.life == 2, 5, 0.1f));
+		Assert.True(Until(() => Susie.Instance.life == 2, 5));
 		// The rest of the wave is killed as it comes.
 		Assert.True(Until(() => {
 			foreach (Enemy e in All<Enemy>()) if (e.currentAction != EnemyAction.Dead) e.kill();
 			return waves.waveIndex == 1;
-		}, 30, 0.25f));
+		}, 30));
 		Assert.True(waves.bonusHeart.gameObject.activeSelf);
 		Assert.Equal(Door(2), waves.bonusHeart.transform.position);
 		Assert.Equal("02", waves.waveCountLabel.text);
@@ -99,7 +91,7 @@ public class ArenaTests : GameTest {
 		Assert.True(Until(() => {
 			foreach (Enemy e in All<Enemy>()) if (e.currentAction != EnemyAction.Dead) e.kill();
 			return All<Tentacle>().Length > 0;
-		}, 12, 0.1f));
+		}, 12));
 		Tentacle tentacle = One<Tentacle>();
 		tentacle.collider.enabled = false;
 		Assert.False(Physics.CheckSphere(tentacle.transform.position, 2.5f, One<TentacleManager>().layerMask));

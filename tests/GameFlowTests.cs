@@ -18,16 +18,9 @@ public class GameFlowTests : GameTest {
 		return enemy;
 	}
 
-	/// <summary>Runs frames until the condition holds, at most max seconds.</summary>
-	void Until(Func<bool> done, float max) {
-		for (float t = 0; !done() && t < max; t += Host.FrameTime) host.Wait(Host.FrameTime);
-		Assert.True(done());
-	}
-
 	/// <summary>The external call that sends an achievement's badge.</summary>
 	static string Call(AchievementType type) { return "call(" + AchievementManager.Instance.achievementList[(int)type].badgeId + ")"; }
 
-	static void NoExceptions() { Assert.DoesNotContain(Debug.log, l => l.Contains("Exception")); }
 
 	/// <summary>P1, facing left from its spawn point, kills a lamp in its way; the coin flies to it.</summary>
 	void KillForACoin() {
@@ -41,7 +34,7 @@ public class GameFlowTests : GameTest {
 	void LoseLastLife() {
 		Susie.Instance.life = 1;
 		Place<Lamp>(3.25f, 0);
-		Until(() => Over.gameObject.activeSelf, 4);
+		Assert.True(Until(() => Over.gameObject.activeSelf, 4));
 	}
 
 	[Fact]
@@ -88,7 +81,7 @@ public class GameFlowTests : GameTest {
 		float start = Time.time;
 
 		// Out to the left bounce line, then straight at the lamp nearest Susie.
-		Until(() => bag.transform.forward.x > 0, 1);
+		Assert.True(Until(() => bag.transform.forward.x > 0, 1));
 		Assert.InRange(bag.transform.position.x, -17.5f, -15.5f);
 		Vector3 aim = near.transform.position - bag.transform.position;
 		aim.y = 0;
@@ -161,10 +154,10 @@ public class GameFlowTests : GameTest {
 		UnityEngine.Random.seed = 3;
 		TutorialManager hints = TutorialManager.Instance;
 		Func<RectTransform, float> freeze = circle => {
-			Until(() => Time.timeScale == 0, 30);
+			Assert.True(Until(() => Time.timeScale == 0, 30));
 			Assert.True(circle.gameObject.activeSelf && hints.focus.activeSelf);
 			float from = Time.realtimeSinceStartup;
-			Until(() => Time.timeScale == 1, 3);
+			Assert.True(Until(() => Time.timeScale == 1, 3));
 			return Time.realtimeSinceStartup - from;
 		};
 		// The thrown arm comes to rest: grab it.

@@ -42,6 +42,14 @@ public abstract class GameTest : IDisposable {
 		host.Wait(0.1f);
 	}
 
+	/// <summary>Runs frames until the condition holds, at most the given seconds; false if it never does.</summary>
+	protected bool Until(Func<bool> done, float seconds = 10) {
+		for (float t = 0; t < seconds && !done(); t += Host.FrameTime) host.Wait(Host.FrameTime);
+		return done();
+	}
+
+	protected static void NoExceptions() { Assert.DoesNotContain(Debug.log, l => l.StartsWith("Exception")); }
+
 	/// <summary>The active objects' components of a type.</summary>
 	protected static T[] All<T>() where T : Component {
 		return Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();

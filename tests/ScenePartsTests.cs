@@ -12,12 +12,6 @@ public class ScenePartsTests : GameTest {
 		host.Wait(0.1f);
 	}
 
-	/// <summary>Runs frames until done holds, for at most ten seconds.</summary>
-	static void Until(System.Func<bool> done) {
-		for (int i = 0; i < 600 && !done(); i++) Engine.Frame(Host.FrameTime);
-		Assert.True(done());
-	}
-
 	/// <summary>Where the object is each frame for the given seconds.</summary>
 	static List<Vector3> Track(Transform t, float seconds) {
 		var seen = new List<Vector3>();
@@ -35,7 +29,7 @@ public class ScenePartsTests : GameTest {
 		Arena();
 		host.Wait(3);
 		host.Press(KeyCode.J);
-		Until(() => All<SpawnParticles>().Length > 0);
+		Assert.True(Until(() => All<SpawnParticles>().Length > 0));
 		SpawnParticles lava = One<SpawnParticles>();
 		Transform camera = Camera.main.transform;
 		Vector3 rest = camera.position;
@@ -46,7 +40,7 @@ public class ScenePartsTests : GameTest {
 		host.Wait(1.1f);
 		Assert.True(lava.spawnBurst.isPlaying);
 		Assert.False(lava.enemyCollider.enabled);
-		Until(() => camera.position != rest);
+		Assert.True(Until(() => camera.position != rest));
 		Assert.True(lava.enemyCollider.enabled);
 		List<Vector3> offsets = Track(camera, 0.4f).Select(p => p - rest).ToList();
 		Assert.All(offsets, o => Assert.True(o.x == 0 && o.y == 0 && Mathf.Abs(o.z) <= 0.25f));
