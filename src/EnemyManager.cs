@@ -179,6 +179,7 @@ public class EnemyManager : MonoBehaviour {
 		Enemy.lampCooldown = 1;
 		Enemy.fanCooldown = 2;
 		maxEnemies = 10;
+		enemyDelay = 6;
 		currentEnemy = 0;
 		lastDoor = -1;
 		enemyTimer = 0.5f;

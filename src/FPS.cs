@@ -19,10 +19,10 @@ public class FPS : MonoBehaviour {
 	
 	void  Update ()
 	{
-		timeleft -= Time.deltaTime;
+		timeleft -= Time.unscaledDeltaTime;
 		// Adds this frame's rate, scaled by timeScale, so a paused game reads 0 FPS. Frames of
 		// 0.02 s average to 50.00 FPS.
-		accum += Time.timeScale/Time.deltaTime;
+		accum += Time.timeScale/Time.unscaledDeltaTime;
 		++frames;
 		
 		if( timeleft <= 0.0 )

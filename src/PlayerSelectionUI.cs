@@ -167,11 +167,10 @@ public class PlayerSelectionUI : MonoBehaviour
             //Input P2
             if (inputP2.isAcceptDown())
             {
-                // When P2 joins, their type is set to Sitter whatever slot p2Selector shows. It
-                // changes again only when P2 moves the selector.
+                // When P2 joins, their type is the one of the slot p2Selector shows.
                 playerP2Disabled.SetTrigger("hide");
                 timerActivatePlayer2 = 0.15f;
-                UIManager.playerTwoType = PlayerType.Sitter;
+                UIManager.playerTwoType = p2Selector.playerTwoType;
                 SoundManager.Instance.playInterfaceButtonPress();
                 p2Selector.enabled = true;
             }

@@ -35,6 +35,24 @@ public class PlayerSelector : MonoBehaviour
             }
         }
     }
+    /// <summary>
+    /// The type P2 gets for the slot shown: slot k gives type k+1, and the last slot, 5, gives
+    /// Original.
+    /// </summary>
+    public PlayerType playerTwoType
+    {
+        get
+        {
+            if (selectedAvatar == 5)
+            {
+                return PlayerType.Original;
+            }
+            else
+            {
+                return (PlayerType)(selectedAvatar + 1);
+            }
+        }
+    }
     #endregion
 
     #region Private Variables

@@ -141,6 +141,10 @@ public class MenuTests : GameTest {
 		Pick(KeyCode.LeftArrow);
 		Assert.Equal(PlayerType.Original, UIManager.playerTwoType);
 		Assert.Equal(Localize.get("ChooseDifferentCharacters"), ui.avatarError.text);
+		// Leaving and joining again keeps the slot shown, and the type with it.
+		Pick(KeyCode.RightAlt);
+		Pick(KeyCode.RightControl);
+		Assert.Equal(PlayerType.Original, UIManager.playerTwoType);
 		Pick(KeyCode.J);
 		Assert.Single(wrong.played);
 		Pick(KeyCode.RightArrow);

@@ -148,6 +148,13 @@ public class ScenePartsTests : GameTest {
 		Assert.Equal("", fps.label.text);
 		host.Wait(0.1f);
 		Assert.Equal("60.00 FPS", fps.label.text);
+		// Paused, it reads 0 on real time, and the rate again after.
+		Time.timeScale = 0;
+		host.Wait(1);
+		Assert.Equal("0.00 FPS", fps.label.text);
+		Time.timeScale = 1;
+		host.Wait(1);
+		Assert.Equal("60.00 FPS", fps.label.text);
 		Assert.Equal("Weapon Tutorial = True\nEnemy Tutorial = True\nSusie Tutorial = True\nPower Up Tutorial = True\n", log.textMessage.text.Replace("\r", ""));
 		Engine.LoadLevelNow("Credits");
 		Enemy.runSusieTutorial = false;

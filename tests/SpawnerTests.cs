@@ -162,5 +162,8 @@ public class SpawnerTests : GameTest {
 		}
 		Assert.Equal(new[] { 6f, 5.5f, 5.5f, 5f, 4.5f }, new[] { delays[8], delays[9], delays[19], delays[29], delays[39] });
 		Assert.Equal(new[] { 2f, 1.5f, 1.5f }, new[] { delays[89], delays[99], delays[119] });
+		manager.reset();
+		Spawn();
+		Assert.Equal(6, Delay());
 	}
 }
