@@ -13,12 +13,13 @@ public class CustomTweenRotation : UITweener {
 	}
 
 	/// <summary>
-	/// Starts a tween on go from its current rotation to rot.
+	/// Starts a tween on go from its current rotation to rot, each angle turning the short way.
 	/// </summary>
 	static public CustomTweenRotation Begin(GameObject go, float duration, Quaternion rot) {
 		CustomTweenRotation comp = UITweener.Begin<CustomTweenRotation>(go, duration);
-		comp.from = comp.transform.localEulerAngles;
-		comp.to = rot.eulerAngles;
+		Vector3 from = comp.transform.localEulerAngles, target = rot.eulerAngles;
+		comp.from = from;
+		comp.to = from + new Vector3(Mathf.DeltaAngle(from.x, target.x), Mathf.DeltaAngle(from.y, target.y), Mathf.DeltaAngle(from.z, target.z));
 		return comp;
 	}
 }

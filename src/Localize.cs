@@ -160,7 +160,10 @@ public class Localize : MonoBehaviour {
     }
 
     public static void setLanguage(string language) {
+        // The fonts that LocalizationManager handed over stay with the new language.
+        Dictionary<string, Font> fonts = Localize.selectedLanguage.fonts;
         Localize.load(string.Empty, language);
+        Localize.selectedLanguage.fonts = fonts;
     }
 
     /// <summary>

@@ -59,7 +59,11 @@ public class GameFlowTests : GameTest {
 		Lamp near = Place<Lamp>(4, 2), far = Place<Lamp>(11, 4);
 		host.Wait(1.1f);
 		p.activatePowerUpTutorial();
-		host.Wait(0.4f);
+		// Past 87 the arrow's angle crosses 0°, and it turns the short way there.
+		for (int frame = 0; frame < 24; frame++) {
+			host.Wait(Host.FrameTime);
+			Assert.InRange(Mathf.DeltaAngle(0, hud.arrow[0].localEulerAngles.z), -26, 122);
+		}
 		Assert.True(p.isPowerUpCharged && p.powerUpIndicatorButton.gameObject.activeSelf);
 		Assert.Equal(105, p.powerUpValue);
 		Assert.True(hud.powerUpbar[0].gameObject.activeSelf);

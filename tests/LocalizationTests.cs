@@ -82,6 +82,9 @@ public class LocalizationTests : GameTest {
 			host.Wait(Host.FrameTime);
 			Assert.Equal("English", Localize.currentLanguage);
 			Assert.Equal("Play", play.text);
+			Text later = Localized<Text>("Play", LocalizeType.Text);
+			host.Wait(Host.FrameTime);
+			Assert.Equal("MainFont", later.font?.name);
 			Assert.Equal(KeyCode.W, Localize.selectedLanguage.controls["P01Up"]);
 			Assert.Equal(KeyCode.A, Localize.selectedLanguage.controls["P01Left"]);
 			Localize.setLanguage("French");
