@@ -51,9 +51,12 @@ public static partial class Scenes {
 		Combo(canvas);
 		TutorialManager tutorialManager = Fill(Add<TutorialManager>("TutorialManager", canvas));
 		tutorialManager.focus.SetActive(false);
+		// Each hint's text sits under its circle, active, and shows when its circle does.
+		HintText(tutorialManager.enemyText, tutorialManager.enemyCircle, "EnemyHint");
+		HintText(tutorialManager.armText, tutorialManager.armCircle, "ArmHint");
+		HintText(tutorialManager.powerUpText, tutorialManager.powerUpCircle, "PowerUpHint");
 		foreach (RectTransform circle in new[] { tutorialManager.enemyCircle, tutorialManager.armCircle, tutorialManager.reachSusie, tutorialManager.powerUpCircle })
 			circle.gameObject.SetActive(false);
-		foreach (GameObject text in new[] { tutorialManager.enemyText, tutorialManager.armText, tutorialManager.powerUpText }) text.SetActive(false);
 
 		TutorialUI tutorial = Add<TutorialUI>("TutorialUI", canvas);
 		tutorial.transitionPrefab = TransitionPrefab();
@@ -64,10 +67,21 @@ public static partial class Scenes {
 		foreach (Animator a in new[] { tutorial.tigerAnimator, tutorial.skipTextAnimator, tutorial.fadeAnimator }) a.gameObject.SetActive(false);
 	}
 
+	static void HintText(GameObject text, RectTransform circle, string key) {
+		text.transform.SetParent(circle, false);
+		text.transform.localPosition = new Vector3(0, -80, 0);
+		text.AddComponent<Text>();
+		text.AddComponent<Localize>().key = key;
+	}
+
 	static void Arena() {
 		GameObject mountain = Obj("ClothMountain");
 		Body(mountain, "ClothMountain", 2.5f, 1.25f);
 		mountain.layer = Layer("Obstacle");
+		// Its trigger zone slows the enemies in it in any wave; rays pass through it.
+		GameObject zone = Obj("ClothZone", mountain.transform);
+		Body(zone, "ClothMountain", 3, 1.25f).isTrigger = true;
+		zone.layer = Layer("Ignore Raycast");
 		// Susie sits inside her cloth mountain: an enemy touches the mountain first (the reach-Susie
 		// hint, the slowdown), then takes a life when it reaches her.
 		GameObject susie = Obj("Susie", mountain.transform);
@@ -158,11 +172,16 @@ public static partial class Scenes {
 		text.transform.SetParent(prefabs, false);
 		text.AddComponent<Text>();
 		text.AddComponent<Shadow>();
-		text.AddComponent<Animator>();
+		// Each "hide" clip ends by deactivating its object, as the real clips do; a text so goes back to the pool.
+		Clip(text.AddComponent<Animator>(), "hide", 0.3f, "deactivate");
 		text.AddComponent<ComboText>();
 		combo.comboTextIndicatorPrefab = (RectTransform)text.transform;
 		Fill(combo);
-		foreach (Animator a in new[] { combo.tiger, combo.tigerHands, combo.thumbsUp, combo.thumbsDown, combo.UGHead }) a.gameObject.SetActive(false);
+		foreach (Animator a in new[] { combo.tiger, combo.tigerHands, combo.thumbsUp, combo.thumbsDown, combo.UGHead }) {
+			a.gameObject.AddComponent<EnableObject>();
+			Clip(a, "hide", 0.3f, "deactivate");
+			a.gameObject.SetActive(false);
+		}
 	}
 
 	static void Waves(Transform canvas) {
@@ -237,7 +256,7 @@ public static partial class Scenes {
 		player.weapon02 = Weapon(root.transform, player, "Weapon02");
 		player.bellyBag = Add<BellyBag>("BellyBag", root.transform, false);
 		player.bellyBag.player = player;
-		player.bellyBag.layerMask = ~0;
+		player.bellyBag.layerMask = Physics.DefaultRaycastLayers;
 		Fill(player);
 		player.stunned.SetActive(false);
 		player.windZone.SetActive(false);
@@ -247,7 +266,7 @@ public static partial class Scenes {
 	static Weapon Weapon(Transform parent, Player player, string name) {
 		Weapon weapon = Add<Weapon>(name, parent, false);
 		weapon.player = player;
-		weapon.layerMask = ~0;
+		weapon.layerMask = Physics.DefaultRaycastLayers;
 		Obj("Arm", weapon.transform);
 		return weapon;
 	}

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// The menu levels and the manager prefabs that every level keeps at hand.
 /// </summary>
 public static partial class Scenes {
-	static readonly string[] music = { "inGameMusic", "menuLoop1", "menuLoop2", "menuLoopTransition", "transitionLavaLoop" };
+	static readonly string[] music = { "inGameMusic", "menuLoop1", "menuLoop2", "menuLoopTransition" };
 
 	public static GameObject SoundManagerPrefab() {
 		SoundManager sound = Fill(Add<SoundManager>("SoundManager", prefabs));
@@ -19,10 +19,11 @@ public static partial class Scenes {
 		return sound.gameObject;
 	}
 
-	/// <summary>The transition lava: its exit clip ends by deactivating it, as the real clip does.</summary>
+	/// <summary>The transition lava: its exit clip, on real time as play may be frozen, ends by deactivating it, as the real clip does.</summary>
 	public static GameObject TransitionPrefab() {
 		TransitionManager transition = Add<TransitionManager>("TransitionManager", prefabs);
 		transition.lavaAnimator = Add<Animator>("TransitionLava", transition.transform, false);
+		transition.lavaAnimator.updateMode = AnimatorUpdateMode.UnscaledTime;
 		transition.lavaAnimator.gameObject.AddComponent<EnableObject>();
 		Clip(transition.lavaAnimator, "exit", 0.8f, "deactivate");
 		return transition.gameObject;
@@ -89,28 +90,30 @@ public static partial class Scenes {
 		selection.transitionPrefab = TransitionPrefab();
 		selection.soundManager = SoundManagerPrefab();
 		selection.achievementPrefab = AchievementPrefab();
+		selection.playerP2 = Add<Animator>("PlayerP2", canvas, false);
+		selection.playerP2Disabled = Add<Animator>("PlayerP2Disabled", canvas);
 		selection.p1Selector = Selector("P1Selector", canvas, InputIndex.One);
-		selection.p2Selector = Selector("P2Selector", canvas, InputIndex.Two);
+		// P2's carousel, with its lock labels, is part of P2's panel.
+		selection.p2Selector = Selector("P2Selector", canvas, InputIndex.Two, selection.playerP2.transform);
 		selection.p2Selector.enabled = false;
 		selection.inputP1 = selection.p1Selector.GetComponent<InputManager>();
 		selection.inputP2 = selection.p2Selector.GetComponent<InputManager>();
-		selection.playerP2 = Add<Animator>("PlayerP2", canvas, false);
-		selection.playerP2Disabled = Add<Animator>("PlayerP2Disabled", canvas);
 		selection.pressStart = Obj("PressStart", canvas, false);
 		selection.avatarError = Label("AvatarError", canvas);
 		selection.avatarError.gameObject.SetActive(false);
 	}
 
-	static PlayerSelector Selector(string name, Transform parent, InputIndex index) {
+	static PlayerSelector Selector(string name, Transform parent, InputIndex index, Transform panel = null) {
 		GameObject go = Obj(name, parent);
+		Transform carousel = panel ?? go.transform;
 		InputFor(go, index);
 		PlayerSelector selector = go.AddComponent<PlayerSelector>();
-		selector.playersFadeAnimators = Many<Animator>("Fade", go.transform, 6);
-		selector.playersImages = Many<Image>("Avatar", go.transform, 6);
+		selector.playersFadeAnimators = Many<Animator>("Fade", carousel, 6);
+		selector.playersImages = Many<Image>("Avatar", carousel, 6);
 		for (int i = 0; i < 6; i++) selector.playersImages[i].sprite = (Sprite)Asset(typeof(Sprite), "Avatar" + i);
 		selector.disabledUGSprites = Sprites("Disabled", 6);
 		selector.playersLocks = new Text[4];
-		for (int i = 0; i < 4; i++) selector.playersLocks[i] = Label(name.Substring(0, 2) + "Progress" + i, Obj("Lock" + i, go.transform, false).transform);
+		for (int i = 0; i < 4; i++) selector.playersLocks[i] = Label(name.Substring(0, 2) + "Progress" + i, Obj("Lock" + i, carousel, false).transform);
 		return Fill(selector);
 	}
 }

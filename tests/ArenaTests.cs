@@ -149,6 +149,16 @@ public class ArenaTests : GameTest {
 		Assert.Equal(2, Susie.Instance.life);
 		Assert.Equal(new[] { "breakHeart" }, Hud.susieHeartsAnimator[2].triggers);
 		Assert.Empty(Hud.susieHeartsAnimator[1].triggers);
+
+		// From wave 7 touching the cloth mountain no longer slows a lamp, but its trigger zone does.
+		Waves.waveIndex = 7;
+		Rigidbody late = Place<Lamp>(4, 0.5f).GetComponent<Rigidbody>();
+		float fastest = 0;
+		for (int i = 0; i < 300; i++) {
+			host.Wait(Host.FrameTime);
+			fastest = Mathf.Max(fastest, late.velocity.magnitude);
+		}
+		Assert.InRange(fastest, 0.5f, 1.01f);
 		NoExceptions();
 	}
 
@@ -184,6 +194,21 @@ public class ArenaTests : GameTest {
 		Assert.True(Until(() => player.coins == 2, 1.5f));
 		host.Wait(0.1f);
 		Assert.Equal("02", Hud.score.text);
+
+		// A resting arm holds the combo up: P1 walks to it, and once the combo has hidden, a second
+		// shows the tiger and a text again.
+		host.Hold(KeyCode.S, 0.05f);
+		Assert.True(Until(() => { host.Hold(KeyCode.A, Host.FrameTime); return player.hasAllWeapons; }, 3));
+		host.Hold(KeyCode.D, 0.05f);
+		Assert.True(Until(() => !combo.tiger.gameObject.activeSelf && All<ComboText>().Length == 0, 3));
+		Vector3 at = player.transform.position;
+		near = Place<Lamp>(at.x + 4, at.z);
+		far = Place<Lamp>(at.x + 9, at.z);
+		Assert.True(Until(() => far.currentAction == EnemyAction.DoNothing, 4));
+		host.Press(KeyCode.J);
+		Assert.True(Until(() => far.currentAction == EnemyAction.Dead, 0.5f));
+		Assert.True(combo.tiger.gameObject.activeSelf);
+		Assert.Equal("x2", Assert.Single(All<ComboText>()).GetComponent<Text>().text);
 		NoExceptions();
 	}
 

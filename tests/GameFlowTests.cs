@@ -91,8 +91,10 @@ public class GameFlowTests : GameTest {
 		aim.y = 0;
 		Assert.InRange(Vector3.Angle(bag.transform.forward, aim), 0, 3);
 		float farthest = 0;
+		bool combo = false;
 		while (bag.gameObject.activeSelf && Time.time < start + 9) {
 			farthest = Mathf.Max(farthest, Mathf.Abs(bag.transform.position.x));
+			combo |= ComboManager.Instance.tiger.gameObject.activeSelf;
 			host.Wait(Host.FrameTime);
 		}
 		Assert.False(bag.gameObject.activeSelf);
@@ -101,7 +103,7 @@ public class GameFlowTests : GameTest {
 		Assert.Equal(EnemyAction.Dead, far.currentAction);
 		Assert.True(p.kills >= 3);
 		// Two kills in one flight: the combo shows.
-		Assert.True(ComboManager.Instance.tiger.gameObject.activeSelf);
+		Assert.True(combo);
 		Assert.NotEmpty(SoundManager.Instance.tigerComboFeedback.played);
 		Assert.Contains(Engine.AllObjects(), g => g.name == ParticleManager.Instance.bellyBagDestroyed.name + "(Clone)");
 		// The broken bag ends the form well before its 10 s, and later kills charge less.
@@ -157,9 +159,11 @@ public class GameFlowTests : GameTest {
 		Arena(hints: true);
 		UnityEngine.Random.seed = 3;
 		TutorialManager hints = TutorialManager.Instance;
-		Func<RectTransform, float> freeze = circle => {
+		Func<RectTransform, GameObject, float> freeze = (circle, text) => {
 			Assert.True(Until(() => Time.timeScale == 0, 30));
 			Assert.True(circle.gameObject.activeSelf && hints.focus.activeSelf);
+			// Its text shows with it.
+			Assert.True(text == null || Until(() => text.activeInHierarchy && text.GetComponent<UnityEngine.UI.Text>().text != "", 0.1f));
 			float from = Time.realtimeSinceStartup;
 			Assert.True(Until(() => Time.timeScale == 1, 3));
 			return Time.realtimeSinceStartup - from;
@@ -167,16 +171,16 @@ public class GameFlowTests : GameTest {
 		// The thrown arm comes to rest: grab it.
 		host.Wait(1.6f);
 		host.Press(KeyCode.J);
-		Assert.InRange(freeze(hints.armCircle), 1.45f, 1.55f);
+		Assert.InRange(freeze(hints.armCircle, hints.armText), 1.45f, 1.55f);
 		// The wave's first lamp ends its spawn.
-		Assert.InRange(freeze(hints.enemyCircle), 1.45f, 1.55f);
+		Assert.InRange(freeze(hints.enemyCircle, hints.enemyText), 1.45f, 1.55f);
 		Assert.True(Time.time < 9);
 		// Full charge.
 		P1.activatePowerUpTutorial();
-		Assert.InRange(freeze(hints.powerUpCircle), 1.45f, 1.55f);
+		Assert.InRange(freeze(hints.powerUpCircle, hints.powerUpText), 1.45f, 1.55f);
 		// A lamp reaches Susie.
 		Place<Lamp>(3.25f, 0);
-		Assert.InRange(freeze(hints.reachSusie), 1.45f, 1.55f);
+		Assert.InRange(freeze(hints.reachSusie, null), 1.45f, 1.55f);
 		// None of them again: a second arm at rest, the wave's next lamps, another charge, the wave's lamp at Susie.
 		P1.deactivatePowerUp();
 		P1.activatePowerUpTutorial();

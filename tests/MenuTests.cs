@@ -65,6 +65,7 @@ public class MenuTests : GameTest {
 		Assert.Equal("exit", TransitionManager.Instance.lavaAnimator.lastTrigger);
 		Assert.True(sound.menuLoop2.isPlaying);
 		Assert.Single(sound.transitionLavaDown.played);
+		Assert.False(sound.transitionLavaLoop.isPlaying);
 	}
 
 	[Fact]
@@ -122,6 +123,8 @@ public class MenuTests : GameTest {
 		host.Wait(0.2f);
 		Assert.Equal(PlayerType.None, UIManager.playerTwoType);
 		Assert.True(!ui.p2Selector.enabled && !ui.playerP2.gameObject.activeSelf && ui.playerP2Disabled.gameObject.activeSelf);
+		// P2's carousel and its lock labels go with P2's panel.
+		Assert.False(ui.p2Selector.playersLocks[0].gameObject.activeInHierarchy);
 		host.Press("P01Cancel");
 		host.Wait(1);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
@@ -183,6 +186,8 @@ public class MenuTests : GameTest {
 		host.Press(KeyCode.J);
 		host.Wait(5);
 		Assert.Equal(0, Time.timeScale);
+		// The lava leaves on real time, while play is still frozen.
+		Assert.False(TransitionManager.Instance.isInTransition);
 		Assert.True(tutorial.tilesAnimators.All(t => t.gameObject.activeSelf) && tutorial.fadeAnimator.GetBool("isPaused"));
 		host.Press(KeyCode.RightControl);
 		host.Wait(2.5f);

@@ -19,8 +19,12 @@ namespace UnityEngine {
 		public void AddEvent(AnimationEvent evt) { events.Add(evt); }
 	}
 
+	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+
 	public class Animator : Behaviour {
 		public float speed = 1;
+		/// <summary>Under UnscaledTime the clips and their events run on the unscaled frame time.</summary>
+		public AnimatorUpdateMode updateMode = AnimatorUpdateMode.Normal;
 		/// <summary>Every trigger set, in order, for the host and tests to read.</summary>
 		public List<string> triggers = new List<string>();
 		public Dictionary<string, bool> bools = new Dictionary<string, bool>();
@@ -51,7 +55,7 @@ namespace UnityEngine {
 
 		void Update() {
 			if (playing == null) return;
-			clipTime += Time.deltaTime * speed;
+			clipTime += (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed;
 			List<AnimationEvent> events = playing.events.OrderBy(e => e.time).ToList();
 			while (playing != null && nextEvent < events.Count && events[nextEvent].time <= clipTime) {
 				AnimationEvent e = events[nextEvent++];
