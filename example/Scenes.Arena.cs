@@ -50,6 +50,11 @@ public static partial class Scenes {
 		Waves(canvas);
 		Combo(canvas);
 		TutorialManager tutorialManager = Fill(Add<TutorialManager>("TutorialManager", canvas));
+		// Each circle hides through the animator on it, in place of the one Fill gave it apart.
+		foreach (Animator a in new[] { tutorialManager.enemyCircleAnimator, tutorialManager.susieCircleAnimator, tutorialManager.powerUpCircleAnimator }) Object.Destroy(a.gameObject);
+		tutorialManager.enemyCircleAnimator = Hides(tutorialManager.enemyCircle.gameObject.AddComponent<Animator>());
+		tutorialManager.susieCircleAnimator = Hides(tutorialManager.reachSusie.gameObject.AddComponent<Animator>());
+		tutorialManager.powerUpCircleAnimator = Hides(tutorialManager.powerUpCircle.gameObject.AddComponent<Animator>());
 		tutorialManager.focus.SetActive(false);
 		// Each hint's text sits under its circle, active, and shows when its circle does.
 		HintText(tutorialManager.enemyText, tutorialManager.enemyCircle, "EnemyHint");
@@ -177,11 +182,14 @@ public static partial class Scenes {
 		text.AddComponent<ComboText>();
 		combo.comboTextIndicatorPrefab = (RectTransform)text.transform;
 		Fill(combo);
-		foreach (Animator a in new[] { combo.tiger, combo.tigerHands, combo.thumbsUp, combo.thumbsDown, combo.UGHead }) {
-			a.gameObject.AddComponent<EnableObject>();
-			Clip(a, "hide", 0.3f, "deactivate");
-			a.gameObject.SetActive(false);
-		}
+		foreach (Animator a in new[] { combo.tiger, combo.tigerHands, combo.thumbsUp, combo.thumbsDown, combo.UGHead })
+			Hides(a).gameObject.SetActive(false);
+	}
+
+	/// <summary>Gives an animator's object EnableObject and a "hide" clip that ends by deactivating it.</summary>
+	static Animator Hides(Animator a) {
+		a.gameObject.AddComponent<EnableObject>();
+		return Clip(a, "hide", 0.3f, "deactivate");
 	}
 
 	static void Waves(Transform canvas) {

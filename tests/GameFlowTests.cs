@@ -178,9 +178,14 @@ public class GameFlowTests : GameTest {
 		// Full charge.
 		P1.activatePowerUpTutorial();
 		Assert.InRange(freeze(hints.powerUpCircle, hints.powerUpText), 1.45f, 1.55f);
+		// Its circle hides after the hint, with the text under it.
+		host.Wait(0.5f);
+		Assert.False(hints.powerUpCircle.gameObject.activeSelf || hints.powerUpText.activeInHierarchy);
 		// A lamp reaches Susie.
 		Place<Lamp>(3.25f, 0);
 		Assert.InRange(freeze(hints.reachSusie, null), 1.45f, 1.55f);
+		host.Wait(0.5f);
+		Assert.False(hints.reachSusie.gameObject.activeSelf);
 		// None of them again: a second arm at rest, the wave's next lamps, another charge, the wave's lamp at Susie.
 		P1.deactivatePowerUp();
 		P1.activatePowerUpTutorial();
