@@ -50,7 +50,7 @@ public static partial class Scenes {
 		Waves(canvas);
 		Combo(canvas);
 		TutorialManager tutorialManager = Fill(Add<TutorialManager>("TutorialManager", canvas));
-		// Each circle hides through the animator on it, in place of the one Fill gave it apart.
+		// Each circle hides through an animator on the circle itself, in place of the separate one Fill made.
 		foreach (Animator a in new[] { tutorialManager.enemyCircleAnimator, tutorialManager.susieCircleAnimator, tutorialManager.powerUpCircleAnimator }) Object.Destroy(a.gameObject);
 		tutorialManager.enemyCircleAnimator = Hides(tutorialManager.enemyCircle.gameObject.AddComponent<Animator>());
 		tutorialManager.susieCircleAnimator = Hides(tutorialManager.reachSusie.gameObject.AddComponent<Animator>());
