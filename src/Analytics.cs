@@ -73,6 +73,7 @@ public class Analytics : MonoBehaviour
         arenaPlayer2Skulls = 0;
         arenaPlayer3Skulls = 0;
         arenaPlayer4Skulls = 0;
+        arenaTotalSkulls = 0;
          
         arenaTotalKills = 0;
         arenaTotalWoodHits = 0;

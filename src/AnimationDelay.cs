@@ -12,10 +12,10 @@ public class AnimationDelay : MonoBehaviour {
 	// Use this for initialization
 	void Awake () {
         componentAnimator = GetComponent<Animator>();
-        // The Animator stays disabled until delayPlayAnimation seconds have passed. With a delay
-        // of 0 or less the timer never counts, so the Animator is never re-enabled.
+        // The Animator stays disabled until delayPlayAnimation seconds have passed. A delay of 0
+        // or less starts it on the first frame.
         componentAnimator.enabled = false;
-        timerPlayAnimation = delayPlayAnimation;
+        timerPlayAnimation = Mathf.Max(delayPlayAnimation, Mathf.Epsilon);
 	}
 
     void Update()

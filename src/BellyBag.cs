@@ -395,8 +395,8 @@ public class BellyBag : MonoBehaviour
     {
         Vector3 newDirection = direction;
         Vector3 closedEnemyPosition = Vector3.zero;
-        // The spawn point is 1.5 units from the player, toward the nearest target if there is one,
-        // else along the given direction.
+        // The bag starts 1.5 units from the player and flies toward the nearest target if there is
+        // one, else along the given direction.
         if (getClosestEnemy(out closedEnemyPosition))
         {
             Vector3 dir = (closedEnemyPosition - player.transform.position).normalized;
@@ -413,7 +413,7 @@ public class BellyBag : MonoBehaviour
         weaponKills = 0;
         moveToPlayerVelocity = 0f;
         velocity = initialVelocity;
-        transform.forward = direction.normalized;
+        transform.forward = newDirection.normalized;
         shouldStop = false;
         shouldKillTarget = true;
         trailParticleSystem.transform.position = transform.position - transform.forward * 0.5f;

@@ -149,7 +149,7 @@ public class GameOverUI : MonoBehaviour {
 			
 			scoreBest.gameObject.SetActive (true);
 			pochetBestTextContainer.SetActive (false);
-			newBestTitleAnimator.gameObject.SetActive (true);
+			newBestTitleAnimator.gameObject.SetActive (false);
 			elapsedTimerTitle = 1f;
 			SoundManager.Instance.playInterfaceHighscore ();
 			if (UIManager.playerOneType == PlayerType.ChickenMan) {

@@ -127,14 +127,18 @@ public class LocalizationManager : MonoBehaviour {
 
             yield return wwwLogo;
 
-            // This 1x1 texture is a placeholder that LoadImageIntoTexture resizes to the
-            // downloaded image.
-            Texture2D texture = new Texture2D(1, 1);
-            wwwLogo.LoadImageIntoTexture(texture);
+            if(!string.IsNullOrEmpty(wwwLogo.error)) {
+                this.progressText.text += "\nError " + wwwLogo.error;
+            } else {
+                // This 1x1 texture is a placeholder that LoadImageIntoTexture resizes to the
+                // downloaded image.
+                Texture2D texture = new Texture2D(1, 1);
+                wwwLogo.LoadImageIntoTexture(texture);
 
-            Sprite newImage = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
-            this.logoImage.sprite = newImage;
-            this.progressText.text += "\nLoaded Logo!";
+                Sprite newImage = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+                this.logoImage.sprite = newImage;
+                this.progressText.text += "\nLoaded Logo!";
+            }
         } else {
             this.progressText.text += "\nLogo Path is empty!";
         }

@@ -241,8 +241,8 @@ public class Localize : MonoBehaviour {
                 // current size.
                 case LocalizeType.ImageIgnoreSize:
                     if(this.imageComponent != null && selectedLanguage != null && selectedLanguage.Items.ContainsKey(this.key)) {
-                        // The item text holds the asset path.
-                        Sprite newImage = (Sprite) Resources.LoadAssetAtPath(selectedLanguage.Items[this.key].text, typeof(Sprite));
+                        // The item text holds the path under a Resources folder, without its extension.
+                        Sprite newImage = (Sprite) Resources.Load(selectedLanguage.Items[this.key].text, typeof(Sprite));
 
                         // Only apply the image if we were able to load it.
                         if(newImage != null) {
@@ -255,7 +255,7 @@ public class Localize : MonoBehaviour {
                     // When both an Image and a RawImage are present, both are updated from the
                     // same key.
                     if(this.rawImageComponent != null && selectedLanguage != null && selectedLanguage.Items.ContainsKey(this.key)) {
-                        Texture2D newImage = (Texture2D) Resources.LoadAssetAtPath(selectedLanguage.Items[this.key].text, typeof(Texture2D));
+                        Texture2D newImage = (Texture2D) Resources.Load(selectedLanguage.Items[this.key].text, typeof(Texture2D));
 
                         // Only apply the image if we were able to load it.
                         if(newImage != null) {
@@ -268,7 +268,7 @@ public class Localize : MonoBehaviour {
                     break;
                 case LocalizeType.Audio:
                     if(this.audioComponent != null && selectedLanguage != null && selectedLanguage.Items.ContainsKey(this.key)) {
-                        AudioClip newClip = (AudioClip) Resources.LoadAssetAtPath(selectedLanguage.Items[this.key].text, typeof(AudioClip));
+                        AudioClip newClip = (AudioClip) Resources.Load(selectedLanguage.Items[this.key].text, typeof(AudioClip));
 
                         // Only apply the clip if we were able to load it.
                         if(newClip != null) {

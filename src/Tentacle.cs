@@ -63,6 +63,7 @@ public class Tentacle : MonoBehaviour
         ParticleManager.Instance.playTentacleSpawn(position);
         SoundManager.Instance.playTentacleSpawn();
         activateTimer = 0.8f;
+        deactivateTimer = 0f;
         totalTentacles++;
     }
 

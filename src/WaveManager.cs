@@ -380,7 +380,7 @@ public class WaveManager : MonoBehaviour
 				r = UnityEngine.Random.Range (0, length);
 			} while (lastDoors.Contains (r) && count < 30);
 			
-			if (count >= 30)
+			if (lastDoors.Contains (r))
 				r = -1;
 		}
 

@@ -55,7 +55,8 @@ public class GameFlowTests : GameTest {
 		Assert.InRange(hud.arrow[0].localEulerAngles.z, 122 - 1.406f * p.powerUpValue - 1, 122 - 1.406f * p.powerUpValue + 1);
 		Assert.False(hud.powerUpbar[0].gameObject.activeSelf);
 
-		// Two lamps in a line from the left bounce line, out of their spawn when the bag gets there.
+		// Two lamps, out of their spawn when the bag gets there: it flies at the one nearest Susie, then
+		// from the top bounce line at the other.
 		Lamp near = Place<Lamp>(4, 2), far = Place<Lamp>(11, 4);
 		host.Wait(1.1f);
 		p.activatePowerUpTutorial();
@@ -84,9 +85,7 @@ public class GameFlowTests : GameTest {
 		Assert.True(bag.gameObject.activeSelf);
 		float start = Time.time;
 
-		// Out to the left bounce line, then straight at the lamp nearest Susie.
-		Assert.True(Until(() => bag.transform.forward.x > 0, 1));
-		Assert.InRange(bag.transform.position.x, -17.5f, -15.5f);
+		// Straight at the lamp nearest Susie.
 		Vector3 aim = near.transform.position - bag.transform.position;
 		aim.y = 0;
 		Assert.InRange(Vector3.Angle(bag.transform.forward, aim), 0, 3);
@@ -98,7 +97,8 @@ public class GameFlowTests : GameTest {
 			host.Wait(Host.FrameTime);
 		}
 		Assert.False(bag.gameObject.activeSelf);
-		Assert.InRange(farthest, 17, 18.5f);
+		// It turns back at the side bounce lines, at most a frame's step of 2 past x 17.5.
+		Assert.InRange(farthest, 17, 19.5f);
 		Assert.Equal(EnemyAction.Dead, near.currentAction);
 		Assert.Equal(EnemyAction.Dead, far.currentAction);
 		Assert.True(p.kills >= 3);
@@ -276,7 +276,7 @@ public class GameFlowTests : GameTest {
 		Assert.Equal("01", Over.scoreNormal.text);
 		Assert.Equal(1, PlayerPrefs.GetInt("singleplayerBestScore"));
 		Assert.False(PlayerPrefs.HasKey("multiplayerBestScore"));
-		Assert.True(Over.newBestTitleAnimator.gameObject.activeSelf);
+		Assert.False(Over.newBestTitleAnimator.gameObject.activeSelf);
 		Assert.Single(SoundManager.Instance.interfaceHighscore.played);
 		host.Wait(0.6f);
 		Assert.True(Over.scoreBest.gameObject.activeSelf && !Over.scoresAnimator.gameObject.activeSelf);
@@ -287,6 +287,7 @@ public class GameFlowTests : GameTest {
 		Assert.Equal(Localize.get("Score100Points") + completed, Over.achievementDoneText.text);
 		Assert.Empty(Application.externalCalls);
 		host.Wait(0.5f);
+		Assert.True(Over.newBestTitleAnimator.gameObject.activeSelf);
 		Assert.Equal(new[] { Call(AchievementType.ScorePoints) }, Application.externalCalls);
 		Assert.Equal(Localize.get("BestScoreChickenSuit") + completed, Over.achievementDoneText.text);
 		host.Wait(1);

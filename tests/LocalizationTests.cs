@@ -44,15 +44,15 @@ public class LocalizationTests : GameTest {
 			File.Copy(Path.Combine(data, "Resources/Localization/languages.xml"), Path.Combine(folder, "Resources/Localization/languages.xml"));
 			Directory.CreateDirectory(Path.Combine(folder, "localization"));
 			Png(Path.Combine(folder, "localization/logo.png"), 120, 40);
-			Png(Path.Combine(folder, "localization/poster.png"), 30, 20);
-			File.WriteAllBytes(Path.Combine(folder, "localization/voice.ogg"), new byte[1]);
+			Png(Path.Combine(folder, "Resources/Localization/poster.png"), 30, 20);
+			File.WriteAllBytes(Path.Combine(folder, "Resources/Localization/voice.ogg"), new byte[1]);
 			File.WriteAllText(Path.Combine(folder, "localization/languages.xml"), @"<Languages>
   <Language name=""Copy"" defaultFont=""MainFont"" keyboardType=""AZERTY"" selected=""True""><Items>
     <Item name=""Play"">
       Go\nnow  </Item>
     <Item name=""Logo"">logo.png</Item>
-    <Item name=""Poster"">localization/poster.png</Item>
-    <Item name=""Voice"">localization/voice.ogg</Item>
+    <Item name=""Poster"">Localization/poster</Item>
+    <Item name=""Voice"">Localization/voice</Item>
     <Item name=""Sign"">signFrench</Item>
   </Items></Language>
 </Languages>");

@@ -21,6 +21,15 @@ public class UtilityTests : GameTest {
 			Assert.Equal(45, Vector3.Angle(ring[i].Key - centre, ring[i].Value - centre), 0.01);
 		}
 
+		// A ring around an up that leans along x stays square to it, at full size.
+		Gizmos.lines.Clear();
+		Vector3 leaning = new Vector3(1, 1, 0).normalized;
+		GizmosExtra.GizmosDrawCircle(centre, leaning, 2, 8);
+		foreach (var line in Gizmos.lines) {
+			Assert.Equal(2, Vector3.Distance(line.Key, centre), 0.0001);
+			Assert.Equal(0, Vector3.Dot(line.Key - centre, leaning), 0.0001);
+		}
+
 		Gizmos.lines.Clear();
 		GizmosExtra.GizmosDrawArrow(Vector3.zero, new Vector3(4, 0, 0), 1);
 		var arrow = Gizmos.lines.ToArray();

@@ -160,12 +160,6 @@ namespace UnityEngine {
 			string file = Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault();
 			return file == null ? null : Asset(file, systemTypeInstance);
 		}
-		/// <summary>A placeholder asset for a file that exists (the path is from the project's folder or the build output).</summary>
-		public static Object LoadAssetAtPath(string assetPath, Type type) {
-			string file = new[] { assetPath, Path.Combine(Application.dataPath, assetPath) }.FirstOrDefault(File.Exists);
-			return file == null ? null : Asset(file, type);
-		}
-		public static T LoadAssetAtPath<T>(string assetPath) where T : Object { return (T)LoadAssetAtPath(assetPath, typeof(T)); }
 
 		static Object Asset(string file, Type type) {
 			string name = Path.GetFileNameWithoutExtension(file);

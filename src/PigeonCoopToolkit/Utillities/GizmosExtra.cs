@@ -12,7 +12,7 @@ namespace PigeonCoopToolkit.Utillities
 	    /// 360/divisions degrees, e.g. 8 divisions gives 45° steps.
 	    /// </summary>
 	    public static void GizmosDrawCircle(Vector3 position, Vector3 up, float size, int divisions) {
-	        Vector3 side_full = Quaternion.Euler(90, 0, 0) * (up * size);
+	        Vector3 side_full = Quaternion.FromToRotation(Vector3.up, up) * (Vector3.forward * up.magnitude * size);
 	        for(int i = 0; i < divisions; i++) {
 	            Vector3 pos = Quaternion.AngleAxis(360f / divisions, up) * side_full;
 	            Gizmos.DrawLine(position + side_full, position + pos);
