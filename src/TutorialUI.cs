@@ -199,10 +199,10 @@ public class TutorialUI : MonoBehaviour {
     void exitTutorial()
     {
         // Restarts the tile walk from the first tile for the exit animation.
-        isWaitingInput = false;
         tileIndex = 0;
         timerDownTiles = 0.3f;
         elapsedTimeToBackGame = 3;
+        isWaitingInput = false;
     }
 
     IEnumerator delayStartTutorial()
