@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 7, 8, 9, 10 and 13: play in the game level, driven by keys (W A S D move player one, J throws along
+/// <summary>Play in the game level, driven by keys (W A S D move player one, J throws along
 /// the last movement direction), and the rules they rest on.</summary>
 public class ArenaTests : GameTest {
 	const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
@@ -22,7 +22,6 @@ public class ArenaTests : GameTest {
 		return enemy;
 	}
 
-	// Job 7
 	[Fact]
 	public void ArmsAreThrownOneThenTwoBounceOffTheWallComeBackAndArePickedUp() {
 		Arena();
@@ -56,7 +55,6 @@ public class ArenaTests : GameTest {
 		NoExceptions();
 	}
 
-	// Job 8
 	[Fact]
 	public void TheFirstWaveGreetsSendsALampFromDoor03ThenTheBannerTheBonusHeartAndTentacles() {
 		Random.seed = 3;
@@ -102,7 +100,6 @@ public class ArenaTests : GameTest {
 		NoExceptions();
 	}
 
-	// Job 9
 	[Fact]
 	public void EnemiesDashHopFansArePushedStunnedThenKilledContactKnocksBackAndSusieLosesALife() {
 		Random.seed = 1;
@@ -162,7 +159,6 @@ public class ArenaTests : GameTest {
 		NoExceptions();
 	}
 
-	// Job 10
 	[Fact]
 	public void KillsDropCoinsThatFlyToThePlayerAndScoreAndTwoKillsInOneThrowMakeACombo() {
 		Random.seed = 1;
@@ -212,7 +208,6 @@ public class ArenaTests : GameTest {
 		NoExceptions();
 	}
 
-	// Job 13
 	[Fact]
 	public void APickedUpBonusHeartRestoresALife() {
 		Arena();
@@ -228,7 +223,7 @@ public class ArenaTests : GameTest {
 		NoExceptions();
 	}
 
-	// Rules the jobs rest on
+	// Rules the play rests on
 
 	/// <summary>Runs a wave script of the given items through the wave manager's own processWave, the manager otherwise idle.</summary>
 	void Script(params WaveItem[] items) {

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 11, 12, 14 to 17 and 23: power-up, in-game hints, pause, game over, achievements, the HUD
+/// Power-up, in-game hints, pause, game over, achievements, the HUD
 /// sound buttons and the respawn, played in the game level through keys and clicks.
 /// </summary>
 public class GameFlowTests : GameTest {

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 21: the NGUI inventory scripts and UIManager.updateInput, on a few objects of their own (no level holds them).</summary>
+/// <summary>The NGUI inventory scripts and UIManager.updateInput, on a few objects of their own (no level holds them).</summary>
 public class InventoryTests : GameTest {
 	/// <summary>What an NGUI menu does each frame: feeds player one's keys to its UI camera.</summary>
 	class MenuInput : MonoBehaviour {

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 1 and 3 to 6: start, menu Play, credits, selection and the controls tutorial, driven as a player would.</summary>
+/// <summary>Start, menu Play, credits, selection and the controls tutorial, driven as a player would.</summary>
 public class MenuTests : GameTest {
 	static Text Label(string name) { return Find(name).GetComponent<Text>(); }
 

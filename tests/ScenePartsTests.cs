@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 20: the scene parts, in the arena where it holds them, else on a few objects of their own.</summary>
+/// <summary>The scene parts, in the arena where it holds them, else on a few objects of their own.</summary>
 public class ScenePartsTests : GameTest {
 	void Arena() {
 		host.Start();

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 19: the endless spawner EnemyManager.</summary>
+/// <summary>The endless spawner EnemyManager.</summary>
 public class SpawnerTests : GameTest {
 	EnemyManager manager;
 	Transform[] doors;

@@ -3,7 +3,7 @@ using PigeonCoopToolkit.Utillities;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 22: the trail package's GizmosExtra and Range.</summary>
+/// <summary>The trail package's GizmosExtra and Range.</summary>
 public class UtilityTests : GameTest {
 	static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 1e-4f, expected + " vs " + actual); }
 
