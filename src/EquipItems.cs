@@ -21,7 +21,7 @@ public class EquipItems : MonoBehaviour {
             }
 
             // List of possible qualities of the item.
-            var quals = 12;
+            var quals = (int)InvGameItem.Quality._LastDoNotUse;
 
             // Random.Range with ints excludes the upper bound, so quality ranges from 0 to 11.
             for(int i = 0, imax = itemIDs.Length; i < imax; ++i) {

@@ -24,7 +24,7 @@ public class EquipRandomItem : MonoBehaviour {
         }
 
         // List of possible qualities of the item.
-        var quals = 12;
+        var quals = (int)InvGameItem.Quality._LastDoNotUse;
 
         // Create a random item ID
         var itemID = Random.Range(0, items.Count);

@@ -175,11 +175,8 @@ public class InputManager : MonoBehaviour
 	
 	public bool isPauseDown()
 	{
-		bool ret = false;
         // Read from the "Pause" input button whatever the index, so every instance reports the
         // same press.
-        ret = Input.GetButtonDown("Pause");
-		
-		return ret;
+		return Input.GetButtonDown("Pause");
 	}
 }

@@ -199,7 +199,7 @@ public class Player : MonoBehaviour {
 		if( isMoving && !isDead && !isBeingPushed && Time.timeScale > 0 ) {
 			dustParticle.enableEmission = true;
 
-			if( input.index == 0 ) {
+			if( input.index == InputIndex.One ) {
 				SoundManager.Instance.playUncleGrandpaWalking();
 			}
 		} else {
@@ -532,8 +532,7 @@ public class Player : MonoBehaviour {
 			isMoving = false;
 
 			if( inputEnabled && Time.timeScale > 0 ) {
-				Vector3 move = Vector3.zero;
-				move = input.getDirection();
+				Vector3 move = input.getDirection();
 
 				// Velocity is set straight to top speed, with no use of acceleration. The clamp
 				// only matters if getDirection returns a vector longer than 1.

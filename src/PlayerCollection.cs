@@ -70,7 +70,7 @@ public class PlayerCollection : MonoBehaviour {
 			player.respawPosition = respawnList[(int)index].position;
 			player.input.index = index;
 			// Input index 0 gets the P1 indicator; every other index gets P2.
-			player.powerUpIndicatorButton = ((int)player.input.index == 0)? textIndicatorP1: textIndicatorP2;
+			player.powerUpIndicatorButton = (player.input.index == InputIndex.One)? textIndicatorP1: textIndicatorP2;
 			if(armTrailParticleSystem.Length > 0) {
 				// Each player owns two consecutive arm trail slots, so player 1 uses entries 2 and
 				// 3 and the array needs two entries per player.

@@ -405,7 +405,7 @@ public class Weapon : MonoBehaviour {
 			transform.forward = reflectForward.normalized;
 			shouldStop = true;
 			
-			((Fan)enemy).push (transform.forward);
+			fan.push (transform.forward);
 
 			//If it has been pushed, stop the fight
 			if (fan.isStunned && !fan.isInvul) {
