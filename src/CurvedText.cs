@@ -36,11 +36,11 @@ public class CurvedText : UnityEngine.UI.Text
             var uiv1 = vbo[i];
             var uiv2 = vbo[i + 1];
             var uiv3 = vbo[i + 2];
-            var uiv1_ = vbo[i + 3];
+            var uiv4 = vbo[i + 3];
             var p0 = uiv1.position;
             var p1 = uiv2.position;
             var p2 = uiv3.position;
-            var p3 = uiv1_.position;
+            var p3 = uiv4.position;
 
             var pc = (p0 + p1) / 2;
             // This is the baseline point under the glyph's first edge. Setting y to 0 keeps the
@@ -64,12 +64,12 @@ public class CurvedText : UnityEngine.UI.Text
             uiv1.position = p0;
             uiv2.position = p1;
             uiv3.position = p2;
-            uiv1_.position = p3;
+            uiv4.position = p3;
 
             vbo[i] = uiv1;
             vbo[i + 1] = uiv2;
             vbo[i + 2] = uiv3;
-            vbo[i + 3] = uiv1_;
+            vbo[i + 3] = uiv4;
         }
     }
 

@@ -45,8 +45,8 @@ public class SingleplayerUI : MonoBehaviour {
 		}
 		if(AchievementManager.Instance == null) 	
 		{
-			GameObject sManager = (GameObject) Instantiate(achievementPrefab, Vector3.zero, Quaternion.identity);
-			DontDestroyOnLoad(sManager);
+			GameObject achievementManager = (GameObject) Instantiate(achievementPrefab, Vector3.zero, Quaternion.identity);
+			DontDestroyOnLoad(achievementManager);
 		}
 	}
 

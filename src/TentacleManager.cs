@@ -57,7 +57,7 @@ public class TentacleManager : MonoBehaviour {
 	public void activateTentacle() {
 		float tries = 0;
 		Vector3 position = Vector3.zero;
-		bool b = true;
+		bool isOccupied = true;
 		do {
 			position.x = Random.Range(-7f,7f);
 			if (Random.Range(0f, 100f) > 50) {
@@ -68,10 +68,10 @@ public class TentacleManager : MonoBehaviour {
 				// gives z between -10 and -5.
 				position.z = Random.Range(-5f,-10f);
 			}
-			b = Physics.CheckSphere(position, 2.5f, layerMask);
+			isOccupied = Physics.CheckSphere(position, 2.5f, layerMask);
 			tries++;
-		} while ( b && tries < 2000);
-		if (!b) {
+		} while ( isOccupied && tries < 2000);
+		if (!isOccupied) {
 			activateTentacle(position);
 		}			
 	}

@@ -164,12 +164,12 @@ public class TutorialManager : MonoBehaviour {
     /// Shown once only: the flag is cleared before anything else, so later enemies never retrigger
     /// it.
     /// </summary>
-    public void playKillEnemyTutorial(Enemy enemyTransform)
+    public void playKillEnemyTutorial(Enemy enemy)
     {
         if (runInGameTutorial && runFirstEnemyTutorial)
         {
             runFirstEnemyTutorial = false;
-            firstEnemyReference = enemyTransform;
+            firstEnemyReference = enemy;
             Time.timeScale = 0;
             Vector3 offset = firstEnemyReference.transform.localPosition;
             offset.y = 0;
@@ -184,7 +184,7 @@ public class TutorialManager : MonoBehaviour {
             focusOutActive = false;
             focusfadeProgress = 0;
 
-            Vector3 position = enemyTransform.transform.position;
+            Vector3 position = enemy.transform.position;
             float x = 430 * position.x / 17.5f;
             float y = 250 * position.z / 12;
             Vector2 screenPosition = new Vector2(x,y);

@@ -553,11 +553,11 @@ public class WaveManager : MonoBehaviour
 				wave.Add (new WaveItem { enemy = WaveEnemy.Tentacle, position = WavePosition.Random});
 				break;
 			default:
-				// Integer Random.Range excludes the upper bound, so co is 0 to 99: 35% first
+				// Integer Random.Range excludes the upper bound, so roll is 0 to 99: 35% first
 				// block, 35% second, 30% third.
-				int co = UnityEngine.Random.Range (0, 100);
+				int roll = UnityEngine.Random.Range (0, 100);
 
-				if (co < 35) {
+				if (roll < 35) {
 					wave.Add (new WaveItem { enemy = WaveEnemy.Tentacle, position = WavePosition.Random});
 					wave.Add (new WaveItem { enemy = WaveEnemy.Tentacle, position = WavePosition.Random});
 					wave.Add (new WaveItem { position = WavePosition.Random});
@@ -570,7 +570,7 @@ public class WaveManager : MonoBehaviour
 					wave.Add (new WaveItem { enemy = WaveEnemy.Lamp, position = WavePosition.Random});
 					wave.Add (new WaveItem { enemy = WaveEnemy.Lamp, position = WavePosition.Random});
 				}
-				else if (co < 70){
+				else if (roll < 70){
 					wave.Add (new WaveItem { enemy = WaveEnemy.Lamp, position = WavePosition.Random});
 					wave.Add (new WaveItem { enemy = WaveEnemy.Lamp, position = WavePosition.Random});
 					wave.Add (new WaveItem { enemy = WaveEnemy.Lamp, position = WavePosition.Random});
@@ -605,9 +605,9 @@ public class WaveManager : MonoBehaviour
 				wave.Add (new WaveItem { enemy = WaveEnemy.Wait, position = WavePosition.Random});
 				
 				// Second, independent roll with the same 35/35/30 split.
-				co = UnityEngine.Random.Range (0, 100);
+				roll = UnityEngine.Random.Range (0, 100);
 
-				if (co < 35) {
+				if (roll < 35) {
 					wave.Add (new WaveItem { enemy = WaveEnemy.Tentacle, position = WavePosition.Random});
 					wave.Add (new WaveItem { enemy = WaveEnemy.Tentacle, position = WavePosition.Random});
 					wave.Add (new WaveItem { enemy = WaveEnemy.Lamp, position = WavePosition.Random});
@@ -629,7 +629,7 @@ public class WaveManager : MonoBehaviour
 					wave.Add (new WaveItem { enemy = WaveEnemy.Lamp, position = WavePosition.Random});
 					wave.Add (new WaveItem { enemy = WaveEnemy.Lamp, position = WavePosition.Random});
 				}
-				else if (co < 70){
+				else if (roll < 70){
 					wave.Add (new WaveItem { enemy = WaveEnemy.Tentacle, position = WavePosition.Random});
 					wave.Add (new WaveItem { enemy = WaveEnemy.Tentacle, position = WavePosition.Random});
 					wave.Add (new WaveItem { position = WavePosition.Random});
@@ -808,9 +808,9 @@ public class WaveManager : MonoBehaviour
 				wave.Add (new WaveItem { enemy = WaveEnemy.Tentacle, position = WavePosition.Random});
 				break;
 			default:
-				int co = UnityEngine.Random.Range (0, 100);
+				int roll = UnityEngine.Random.Range (0, 100);
 
-				if (co < 35) {
+				if (roll < 35) {
 					wave.Add (new WaveItem { enemy = WaveEnemy.Tentacle, position = WavePosition.Random});
 					wave.Add (new WaveItem { enemy = WaveEnemy.Tentacle, position = WavePosition.Random});
 					wave.Add (new WaveItem { position = WavePosition.Random});
@@ -823,7 +823,7 @@ public class WaveManager : MonoBehaviour
 					wave.Add (new WaveItem { enemy = WaveEnemy.Lamp, position = WavePosition.Random});
 					wave.Add (new WaveItem { enemy = WaveEnemy.Lamp, position = WavePosition.Random});
 				}
-				else if (co < 70){
+				else if (roll < 70){
 					wave.Add (new WaveItem { enemy = WaveEnemy.Lamp, position = WavePosition.Random});
 					wave.Add (new WaveItem { enemy = WaveEnemy.Lamp, position = WavePosition.Random});
 					wave.Add (new WaveItem { enemy = WaveEnemy.Lamp, position = WavePosition.Random});
@@ -855,9 +855,9 @@ public class WaveManager : MonoBehaviour
 				wave.Add (new WaveItem { enemy = WaveEnemy.Wait, position = WavePosition.Random});
 				wave.Add (new WaveItem { enemy = WaveEnemy.Wait, position = WavePosition.Random});
 				
-				co = UnityEngine.Random.Range (0, 100);
+				roll = UnityEngine.Random.Range (0, 100);
 				
-				if (co < 35) {
+				if (roll < 35) {
 					wave.Add (new WaveItem { enemy = WaveEnemy.Tentacle, position = WavePosition.Random});
 					wave.Add (new WaveItem { enemy = WaveEnemy.Tentacle, position = WavePosition.Random});
 					wave.Add (new WaveItem { enemy = WaveEnemy.Lamp, position = WavePosition.Random});
@@ -879,7 +879,7 @@ public class WaveManager : MonoBehaviour
 					wave.Add (new WaveItem { enemy = WaveEnemy.Lamp, position = WavePosition.Random});
 					wave.Add (new WaveItem { enemy = WaveEnemy.Lamp, position = WavePosition.Random});
 				}
-				else if (co < 70){
+				else if (roll < 70){
 					wave.Add (new WaveItem { enemy = WaveEnemy.Tentacle, position = WavePosition.Random});
 					wave.Add (new WaveItem { enemy = WaveEnemy.Tentacle, position = WavePosition.Random});
 					wave.Add (new WaveItem { position = WavePosition.Random});
